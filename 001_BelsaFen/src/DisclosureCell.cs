@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+namespace BelsaFen
+{
+	public class DisclosureCell: ViewCell
+	{
+		public DisclosureCell()
+		{
+		}
+	}
+}

@@ -1,0 +1,60 @@
+using Xamarin.Forms;
+using System.Windows.Input;
+
+namespace BelsaFen
+{
+	/// <summary>
+	/// Label whose link is a substring of Text. For example, Text "Tap here now" with start 4 and
+	/// length 4 gives "here".
+	/// </summary>
+	public class HyperTextLabel : Label
+	{
+		public readonly static BindableProperty HyperTextStartIndexProperty = BindableProperty.Create(
+			"HyperTextStartIndex", typeof(int), typeof(HyperTextLabel), default(int), BindingMode.OneWay);
+		public int HyperTextStartIndex
+		{
+			get { return (int)GetValue(HyperTextStartIndexProperty); }
+			set { SetValue(HyperTextStartIndexProperty, value); }
+		}
+
+		public readonly static BindableProperty HyperTextLengthProperty = BindableProperty.Create(
+			"HyperTextLength", typeof(int), typeof(HyperTextLabel), default(int), BindingMode.OneWay);
+		public int HyperTextLength
+		{
+			get { return (int)GetValue(HyperTextLengthProperty); }
+			set { SetValue(HyperTextLengthProperty, value); }
+		}
+
+		public readonly static BindableProperty HyperTextColorProperty = BindableProperty.Create(
+			"HyperTextColor", typeof(Color), typeof(HyperTextLabel), Color.FromHex("#1A87FF"), BindingMode.OneWay);
+		public Color HyperTextColor
+		{
+			get { return (Color)GetValue(HyperTextColorProperty); }
+			set { SetValue(HyperTextColorProperty, value); }
+		}
+
+		public readonly static BindableProperty ClickCommandProperty = BindableProperty.Create(
+			"ClickCommand", typeof(ICommand), typeof(HyperTextLabel), default(ICommand), BindingMode.OneWay, null, ClickCommandPropertyChanged);
+		public ICommand ClickCommand
+		{
+			get { return (ICommand)GetValue(ClickCommandProperty); }
+			set { SetValue(ClickCommandProperty, value); }
+		}
+
+		/// <summary>
+		/// Every non-null assignment adds another tap recognizer, and earlier ones are not removed.
+		/// An ICommand that is not a Command yields a null Command.
+		/// </summary>
+		static void ClickCommandPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+		{
+			if(newValue == null) return;
+			(bindable as HyperTextLabel).GestureRecognizers.Add(
+			   new TapGestureRecognizer { Command = newValue as Command });
+		}
+
+		/// <summary>
+		/// Throws if Text is null or if start plus length runs past the end of Text.
+		/// </summary>
+		public string HyperText { get { return Text.Substring(HyperTextStartIndex, HyperTextLength); } }
+	}
+}

@@ -1,0 +1,10 @@
+namespace BelsaFen
+{
+    /// <summary>
+    /// Lets shared code ask whether it runs on the UI thread.
+    /// </summary>
+    public interface IThreadUtility
+    {
+        bool IsMainThread();
+    }
+}

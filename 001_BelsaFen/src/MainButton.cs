@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+
+namespace BelsaFen
+{
+	public class MainButton: Button
+	{
+		public MainButton()
+		{
+			TextColor = Color.FromHex ("#12467A");
+			BorderColor = TextColor;
+			BorderWidth = 1;
+			CornerRadius = 5;
+			HeightRequest = 40;
+			BackgroundColor = Color.Transparent;
+		}
+	}
+}
