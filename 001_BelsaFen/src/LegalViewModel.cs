@@ -14,7 +14,7 @@ namespace BelsaFen
 		{
 			this.Title = Localization.AppStrings.Legal;
 			this._languageCode = languageCode;
-			var url = BuildPrivacyPolicyUrl(LorneviaYachtingBrandDomain, languageCode);
+			var url = BuildPrivacyPolicyUrl(Models.AppSettings.BrandSiteUrl, languageCode);
 
 			_url = url;
 			CheckLegalVersionIsHosted();
@@ -44,7 +44,7 @@ namespace BelsaFen
 					if ((int)statusCode == (int)System.Net.HttpStatusCode.NotFound)
 					{
 						var language = new Models.Language(Models.Language.LanguageEnum.English);
-						Source = BuildPrivacyPolicyUrl(LorneviaYachtingBrandDomain, language.IsoCode);
+						Source = BuildPrivacyPolicyUrl(Models.AppSettings.BrandSiteUrl, language.IsoCode);
 					}
 
 					if ((int)statusCode == (int)System.Net.HttpStatusCode.OK)

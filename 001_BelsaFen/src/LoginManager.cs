@@ -37,7 +37,7 @@ namespace BelsaFen
 				{ "username", username },
 			};
 
-			var url = System.IO.Path.Combine("https://identityservice.example/api", "GetUserDetails?code=YOUR_GET_USER_DETAILS_KEY");
+			var url = System.IO.Path.Combine(Models.AppSettings.IdentityServiceUrl, "GetUserDetails?code=YOUR_GET_USER_DETAILS_KEY");
 
 			try
 			{
@@ -106,7 +106,7 @@ namespace BelsaFen
 				{ "password", password },
 			};
 
-			var validateClientURL = Path.Combine("https://identityservice.example/api", "ValidateUser?code=YOUR_VALIDATE_USER_KEY");
+			var validateClientURL = Path.Combine(Models.AppSettings.IdentityServiceUrl, "ValidateUser?code=YOUR_VALIDATE_USER_KEY");
 
 			//validate username and password
 			var clientValidationResult = await HTTPManager.Post(validateClientURL, parameter);

@@ -12,7 +12,6 @@ using BelsaFen.Models;
 using BelsaFen.Localization;
 using BelsaFen.Pages;
 using Plugin.Connectivity;
-using BelsaFen.Models.Cacheable;
 
 namespace BelsaFen
 {

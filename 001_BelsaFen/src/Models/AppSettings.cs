@@ -1,3 +1,5 @@
+using System;
+
 using BelsaFen.Models;
 
 using static BelsaFen.Models.Language;
@@ -28,6 +30,35 @@ namespace BelsaFen.Models
 			{
 				ApplicationPropertyManager.SetValue(ApplicationPropertyKeySelectedLanguageValue, (int)value.Type);
 			}
+		}
+
+		/// <summary>
+		/// Base of the sign-in and upload service; BELSAFEN_IDENTITY_URL overrides it when set.
+		/// </summary>
+		public static string IdentityServiceUrl
+		{
+			get
+			{
+				return EnvironmentOrDefault("BELSAFEN_IDENTITY_URL", "https://identityservice.example/api");
+			}
+		}
+
+		/// <summary>
+		/// Brand site that hosts the privacy policy pages; BELSAFEN_BRAND_URL overrides it when set.
+		/// </summary>
+		public static string BrandSiteUrl
+		{
+			get
+			{
+				return EnvironmentOrDefault("BELSAFEN_BRAND_URL", "https://www.marine-brand.example");
+			}
+		}
+
+		// An unset or empty variable keeps the default.
+		private static string EnvironmentOrDefault(string variable, string defaultValue)
+		{
+			var value = Environment.GetEnvironmentVariable(variable);
+			return string.IsNullOrEmpty(value) ? defaultValue : value;
 		}
 	}
 }

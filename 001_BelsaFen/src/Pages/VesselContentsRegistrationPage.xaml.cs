@@ -74,7 +74,7 @@ namespace BelsaFen.Pages
 
         async void PromptUserToContinueRegistrationAsEnrollment()
         {
-            bool shouldRegisterAsVesselEnrolment = await DisplayAlert("", AppStrings.LowranceVesselsCanNotBeCertifiedAlert, AppStrings.LowranceEnrollInsteadOfCertifyAction, AppStrings.Cancel);
+            bool shouldRegisterAsVesselEnrolment = await DisplayAlert("", AppStrings.RalvitorVesselsCanNotBeCertifiedAlert, AppStrings.RalvitorEnrollInsteadOfCertifyAction, AppStrings.Cancel);
             if (shouldRegisterAsVesselEnrolment) {
                 // The context changes only after the user agrees, so the later pages carry on as
                 // an enrolment.
@@ -89,7 +89,7 @@ namespace BelsaFen.Pages
 
         async void ShowCannotCertifyLowranceOnlyVesselAlert()
         {
-            await DisplayAlert("", AppStrings.LowranceVesselsCanNotBeCertifiedAlertAndAbandon, AppStrings.OK);
+            await DisplayAlert("", AppStrings.RalvitorVesselsCanNotBeCertifiedAlertAndAbandon, AppStrings.OK);
             await Navigation.PopToRootAsync();
         }
 

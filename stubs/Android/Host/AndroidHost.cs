@@ -1,0 +1,135 @@
+// Stands in for the Android OS side of an app's life: starting the launcher activity, the main thread, backgrounding and ending the app.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+
+namespace Android.Host
+{
+	/// <summary>
+	/// The driver's handle on the app. Start (or StartMainLauncher) makes the calling thread the main
+	/// thread; pump it with RunUntil/RunFor; Sleep/Resume background and foreground the app; Stop ends
+	/// it so that a later Start in the same process starts clean.
+	/// </summary>
+	public static class AndroidHost
+	{
+		static SynchronizationContext previousContext;
+		static CultureInfo deviceCulture, deviceUICulture;
+		static Activity activity;
+
+		/// <summary>What the app shows (a new, empty screen on each Start).</summary>
+		public static Screen Screen { get; private set; } = new Screen();
+
+		internal static MainQueue Queue { get; private set; }
+
+		/// <summary>The culture the device runs in: the thread's culture when Start was called.</summary>
+		internal static CultureInfo DeviceCulture => deviceCulture ?? CultureInfo.CurrentCulture;
+
+		/// <summary>Follows the pages of the loaded application (set by LoadApplication).</summary>
+		internal static PageFollower Pages { get; set; }
+
+		/// <summary>Starts the activity marked [Activity(MainLauncher = true)] in the assembly.</summary>
+		public static void StartMainLauncher(Assembly assembly)
+		{
+			var launcher = assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+			if (launcher == null)
+				throw new InvalidOperationException(assembly.GetName().Name + " has no activity with MainLauncher = true");
+			Start(launcher);
+		}
+
+		/// <summary>
+		/// Makes the calling thread the main thread, creates the activity and takes it through
+		/// OnCreate(null), OnStart and OnResume. A running app is stopped first.
+		/// </summary>
+		public static void Start(Type activityType)
+		{
+			if (Queue != null)
+				Stop();
+			Screen = new Screen();
+			deviceCulture = CultureInfo.CurrentCulture;
+			deviceUICulture = CultureInfo.CurrentUICulture;
+			Queue = new MainQueue(Thread.CurrentThread);
+			previousContext = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext(Queue);
+			Android.Runtime.ResourceIdManager.Load(activityType.Assembly);
+			Application.Context = new Application(activityType.Assembly);
+
+			activity = (Activity)Activator.CreateInstance(activityType);
+			Screen.Print("Activity " + activity.Label + " created");
+			activity.Create();
+			activity.Start();
+			activity.Resume();
+			Pages?.Refresh();
+		}
+
+		/// <summary>Pumps the main queue until the condition holds or the timeout passes; returns the condition.</summary>
+		public static bool RunUntil(Func<bool> condition, TimeSpan timeout)
+		{
+			CheckMainThread();
+			return Queue.RunUntil(condition, timeout, () => Pages?.Refresh());
+		}
+
+		/// <summary>Pumps the main queue for this long.</summary>
+		public static void RunFor(TimeSpan time)
+		{
+			RunUntil(() => false, time);
+		}
+
+		/// <summary>Sends the app to the background (the activity pauses; Application.OnSleep).</summary>
+		public static void Sleep()
+		{
+			CheckMainThread();
+			activity.Pause();
+		}
+
+		/// <summary>Brings the app back (the activity resumes; Application.OnResume).</summary>
+		public static void Resume()
+		{
+			CheckMainThread();
+			activity.Resume();
+			Pages?.Refresh();
+		}
+
+		/// <summary>
+		/// Ends the app as the OS ends its process: pauses the activity if it is in front, drops the
+		/// main queue with its timers and alarms, forgets the application and its MessagingCenter
+		/// subscriptions, restores the device culture and the thread's SynchronizationContext.
+		/// </summary>
+		public static void Stop()
+		{
+			if (Queue == null)
+				return;
+			CheckMainThread();
+			try
+			{
+				activity?.Pause();
+			}
+			finally
+			{
+				Queue.Stop();
+				Pages?.Detach();
+				Pages = null;
+				activity = null;
+				Xamarin.Forms.Forms.Reset();
+				Screen.Print("Process ended");
+				Queue = null;
+				SynchronizationContext.SetSynchronizationContext(previousContext);
+				CultureInfo.CurrentCulture = deviceCulture;
+				CultureInfo.CurrentUICulture = deviceUICulture;
+				deviceCulture = deviceUICulture = null;
+				GC.Collect();
+				GC.WaitForPendingFinalizers();
+			}
+		}
+
+		static void CheckMainThread()
+		{
+			if (Queue == null)
+				throw new InvalidOperationException("The app is not running; call AndroidHost.Start first");
+			if (!Queue.IsMainThread)
+				throw new InvalidOperationException("Drive the app from its main thread (the thread that called AndroidHost.Start)");
+		}
+	}
+}

@@ -1,0 +1,63 @@
+// Stand-in for the Rg.Plugins.Popup package (PopupPage and PopupNavigation.Instance).
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Rg.Plugins.Popup.Pages;
+using Xamarin.Forms;
+
+namespace Rg.Plugins.Popup.Pages
+{
+	/// <summary>
+	/// A page shown above the app's pages through PopupNavigation rather than a NavigationPage.
+	/// </summary>
+	public class PopupPage : ContentPage
+	{
+	}
+}
+
+namespace Rg.Plugins.Popup.Services
+{
+	/// <summary>
+	/// Keeps the shown popups, last pushed on top. A pushed popup gets the application as its
+	/// parent (so its alerts reach the screen) and appears; a popped one disappears and is detached.
+	/// </summary>
+	public class PopupNavigation
+	{
+		public static PopupNavigation Instance { get; } = new PopupNavigation();
+
+		readonly List<PopupPage> stack = new List<PopupPage>();
+
+		public IReadOnlyList<PopupPage> PopupStack => stack.AsReadOnly();
+
+		public Task PushAsync(PopupPage page)
+		{
+			if (page == null)
+			{
+				throw new ArgumentNullException(nameof(page));
+			}
+			if (stack.Contains(page))
+			{
+				throw new InvalidOperationException("The page is already shown as a popup.");
+			}
+
+			page.Parent = Application.Current;
+			stack.Add(page);
+			page.SendAppearing();
+			return Task.CompletedTask;
+		}
+
+		public Task PopAsync()
+		{
+			if (stack.Count == 0)
+			{
+				throw new InvalidOperationException("No popup to pop.");
+			}
+
+			var page = stack[stack.Count - 1];
+			stack.RemoveAt(stack.Count - 1);
+			page.SendDisappearing();
+			page.Parent = null;
+			return Task.CompletedTask;
+		}
+	}
+}

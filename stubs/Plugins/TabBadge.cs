@@ -1,0 +1,21 @@
+// Stand-in for the Plugin.Badge package (the TabBadge attached BadgeText property).
+using Xamarin.Forms;
+
+namespace Plugin.Badge.Abstractions
+{
+	public static class TabBadge
+	{
+		public static readonly BindableProperty BadgeTextProperty =
+			BindableProperty.CreateAttached("BadgeText", typeof(string), typeof(TabBadge), default(string));
+
+		public static string GetBadgeText(BindableObject view)
+		{
+			return (string)view.GetValue(BadgeTextProperty);
+		}
+
+		public static void SetBadgeText(BindableObject view, string value)
+		{
+			view.SetValue(BadgeTextProperty, value);
+		}
+	}
+}

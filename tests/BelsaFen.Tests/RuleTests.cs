@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using BelsaFen.Localization;
+using BelsaFen.Models;
+using BelsaFen.Utilities;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BelsaFen.Tests
+{
+	// The first commit's rules that run without the Android head.
+	public class RuleTests
+	{
+		[Fact]
+		public void DeduplicateContentsKeepsFirstOfEachKeyAndLeavesSourceAlone()
+		{
+			var contents = new VesselContents();
+			contents.MultiFunctionalDevices.Add(new MultiFunctionalDevice { Serial = "1", CanId = 1, Name = "first" });
+			contents.MultiFunctionalDevices.Add(new MultiFunctionalDevice { Serial = "1", CanId = 1, Name = "second" });
+			contents.MultiFunctionalDevices.Add(new MultiFunctionalDevice { Serial = "1", CanId = 2, Name = "other can" });
+			contents.N2KDevices.Add(new N2KDevice { Serial = "n", ModelId = "a" });
+			contents.N2KDevices.Add(new N2KDevice { Serial = "n", ModelId = "b" });
+			contents.RadarDevices.Add(new RadarDevice { Serial = "r", Name = "x" });
+			contents.RadarDevices.Add(new RadarDevice { Serial = "r", Name = "y" });
+			contents.WifiDevices.Add(new WiFiDevice { IPAddress = "10.0.0.1", ID = "a" });
+			contents.WifiDevices.Add(new WiFiDevice { IPAddress = "10.0.0.1", ID = "b" });
+			contents.SonarDevices.Add(new SonarDevice { IP = "10.0.0.2", UnitName = "a" });
+			contents.SonarDevices.Add(new SonarDevice { IP = "10.0.0.2", UnitName = "b" });
+
+			var result = contents.DeduplicateContents();
+
+			Assert.Equal(new[] { "first", "other can" }, result.MultiFunctionalDevices.Select(x => x.Name));
+			Assert.Equal("a", Assert.Single(result.N2KDevices).ModelId);
+			Assert.Equal(2, result.RadarDevices.Count);
+			Assert.Equal("a", Assert.Single(result.WifiDevices).ID);
+			Assert.Equal("a", Assert.Single(result.SonarDevices).UnitName);
+			Assert.Equal(3, contents.MultiFunctionalDevices.Count);
+		}
+
+		[Fact]
+		public void IsEmptyOnlyWithEveryListEmpty()
+		{
+			var contents = new VesselContents();
+			Assert.True(contents.IsEmpty());
+			contents.WeatherDevices.Add(new WeatherDevice());
+			Assert.False(contents.IsEmpty());
+		}
+
+		[Theory]
+		[InlineData("{\"DeviceList\":{\"MFDs\":[{\"Name\":\"Helm\"}],\"N2K\":[{\"ModelId\":\"GPS\"}]}}")]
+		[InlineData("{\"MFDs\":[{\"Name\":\"Helm\"}],\"N2K\":[{\"ModelId\":\"GPS\"}]}")]
+		public void DeviceListReadsWithAndWithoutRoot(string json)
+		{
+			var list = WebsocketDeviceListRequestResponse.FromJsonString(json);
+
+			Assert.Equal("Helm", Assert.Single(list.MFDDevices).Name);
+			Assert.Equal("GPS", Assert.Single(list.N2KDevices).ModelId);
+			Assert.Empty(list.RadarDevices);
+		}
+
+		[Fact]
+		public void NIFFileNameJoinsPartsAndFillsUnknown()
+		{
+			var named = MFDFileManager.NIFFileName(new MFD { Brand = "Ralvitor", Model = "RV 9 Pro", UUID = "ab cd" });
+			var unnamed = MFDFileManager.NIFFileName(new MFD());
+
+			Assert.Matches(@"^Ralvitor_RV-9-Pro_ab-cd_\d{4}-\d{2}-\d{2}T\d{2}-\d{2}-\d{2}Z\.nif$", named);
+			Assert.Matches(@"^Unknown_Unknown_Unknown_\d{4}-\d{2}-\d{2}T\d{2}-\d{2}-\d{2}Z\.nif$", unnamed);
+		}
+
+		[Fact]
+		public void RFC2047EncodesOnlyWhatNeedsIt()
+		{
+			Assert.Equal("Helm_1.nif", RFC2047Encoder.GetBase64String("Helm_1.nif"));
+			Assert.Equal("=?UTF-8?B?" + System.Convert.ToBase64String(Encoding.UTF8.GetBytes("é.nif")) + "?=", RFC2047Encoder.GetBase64String("é.nif"));
+			Assert.StartsWith("=?UTF-8?B?", RFC2047Encoder.GetBase64String("a=b"));
+		}
+
+		[Theory]
+		[InlineData("tech@example.com", true)]
+		[InlineData("first.last@boat-yard.co.nz", true)]
+		[InlineData("tech@example", false)]
+		[InlineData("tech.example.com", false)]
+		[InlineData("", false)]
+		[InlineData(null, false)]
+		public void EmailValidation(string email, bool valid)
+		{
+			Assert.Equal(valid, Validator.IsValidEmail(email));
+		}
+
+		[Fact]
+		public void ContentsGroupsInOrderWithPlaceholders()
+		{
+			var contents = new VesselContents();
+			contents.MultiFunctionalDevices.Add(new MultiFunctionalDevice { Name = "", Model = "RV-9 Pro" });
+			contents.MultiFunctionalDevices.Add(new MultiFunctionalDevice { Name = "Helm" });
+			contents.RadarDevices.Add(new RadarDevice { Name = "Halo" });
+
+			var groups = new VesselContentsViewModel(contents).GroupedDeviceListViewModelList;
+
+			Assert.Equal(new[]
+			{
+				AppStrings.VesselConfigurationCheckMFDDeviceListTitle,
+				AppStrings.VesselConfigurationCheckN2KDeviceListTitle,
+				AppStrings.VesselConfigurationCheckSonarDeviceListTitle,
+				AppStrings.VesselConfigurationCheckRadarDeviceListTitle,
+				AppStrings.VesselConfigurationCheckWifiDeviceListTitle,
+			}, groups.Select(g => g.Heading));
+			Assert.Equal(new[] { "RV-9 Pro", "Helm" }, groups[0].Select(i => i.Title));
+			Assert.False(groups[0][0].IsEmptyItemPlaceholder);
+			Assert.Equal(AppStrings.VesselConfigurationCheckNoN2kDevicesFound, Assert.Single(groups[1]).Title);
+			Assert.True(groups[1][0].IsEmptyItemPlaceholder);
+			Assert.Equal("Halo", Assert.Single(groups[3]).Title);
+		}
+
+		[Fact]
+		public void OnlyLowranceNeedsEveryDisplayOfThatOneBrand()
+		{
+			Assert.True(ContentsOf("Lowrance", "Lowrance").DoesOnlyContainLowranceDevices());
+			Assert.False(ContentsOf("Lowrance", "Ralvitor").DoesOnlyContainLowranceDevices());
+			Assert.False(ContentsOf("Ralvitor").DoesOnlyContainLowranceDevices());
+			Assert.False(ContentsOf("lowrance").DoesOnlyContainLowranceDevices());
+			Assert.False(ContentsOf().DoesOnlyContainLowranceDevices());
+		}
+
+		static VesselContentsViewModel ContentsOf(params string[] brands)
+		{
+			var contents = new VesselContents();
+			contents.MultiFunctionalDevices.AddRange(brands.Select((b, i) => new MultiFunctionalDevice { Name = "MFD " + i, Brand = b }));
+			return new VesselContentsViewModel(contents);
+		}
+	}
+}
