@@ -16,12 +16,12 @@ namespace BelsaFen.Droid
     {
         public string WLANSSID()
         {
-            return GetWLANIdentifier(WLANIdentifier.WLANSSID);
+            return GetWLANIdentifier(WLANIdentifier.SSID);
         }
 
         public string WLANBSSID()
         {
-            return GetWLANIdentifier(WLANIdentifier.WLANBSSID);
+            return GetWLANIdentifier(WLANIdentifier.BSSID);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace BelsaFen.Droid
 
                 // The SSID is returned unless the BSSID was asked for; an empty SSID falls through
                 // to the BSSID.
-                if (id != WLANIdentifier.WLANBSSID && !String.IsNullOrEmpty(ssid))
+                if (id != WLANIdentifier.BSSID && !String.IsNullOrEmpty(ssid))
                 {
                     // Android reports the SSID wrapped in double quotes, so quotes and spaces are
                     // trimmed.

@@ -5,6 +5,8 @@ using Android.Content;
 using Android.Widget;
 using Android.Views;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BelsaFen.Droid.ProgressHUD_Android))]
+
 namespace BelsaFen.Droid
 {
     /// <summary>

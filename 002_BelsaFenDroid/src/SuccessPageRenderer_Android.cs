@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using BelsaFen;
 using BelsaFen.Droid;
 using Android.Graphics.Drawables;
 using Android.Support.V7.App;

@@ -31,16 +31,9 @@ namespace Rg.Plugins.Popup.Services
 
 		public Task PushAsync(PopupPage page)
 		{
-			if (page == null)
-			{
-				throw new ArgumentNullException(nameof(page));
-			}
-			if (stack.Contains(page))
-			{
-				throw new InvalidOperationException("The page is already shown as a popup.");
-			}
-
 			page.Parent = Application.Current;
+			// Shown on screen, so its alerts reach the platform.
+			page.IsPlatformEnabled = true;
 			stack.Add(page);
 			page.SendAppearing();
 			return Task.CompletedTask;
@@ -48,11 +41,6 @@ namespace Rg.Plugins.Popup.Services
 
 		public Task PopAsync()
 		{
-			if (stack.Count == 0)
-			{
-				throw new InvalidOperationException("No popup to pop.");
-			}
-
 			var page = stack[stack.Count - 1];
 			stack.RemoveAt(stack.Count - 1);
 			page.SendDisappearing();

@@ -126,6 +126,23 @@ namespace BelsaFen.Tests
 			Assert.False(ContentsOf().DoesOnlyContainLowranceDevices());
 		}
 
+		[Fact]
+		public async System.Threading.Tasks.Task FetchReadsEachMFDAndNamesThoseThatFail()
+		{
+			using (var boat = Stubs.Boat.Boat.Start(System.IO.Path.Combine(System.AppContext.BaseDirectory, "boat.json")))
+			{
+				var mfds = boat.MFDs.Select(m => new MFD { Name = m.Name, IP = m.IP }).ToList();
+				mfds.Add(new MFD { Name = "Switched off", IP = "127.0.0.1" });
+
+				var response = await new FetchVesselContentsTask(new Vessel(mfds)).execute();
+
+				Assert.Equal(new[] { "Switched off" }, response.Errors);
+				Assert.Equal(2, response.VesselContents.MultiFunctionalDevices.Count);
+				Assert.Equal(2, response.VesselContents.WifiDevices.Count);
+				Assert.Empty(response.VesselContents.SonarDevices);
+			}
+		}
+
 		static VesselContentsViewModel ContentsOf(params string[] brands)
 		{
 			var contents = new VesselContents();

@@ -1,6 +1,7 @@
 // Stands in for the Android OS side of an app's life: starting the launcher activity, the main thread, backgrounding and ending the app.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -48,27 +49,37 @@ namespace Android.Host
 			if (Queue != null)
 				Stop();
 			Screen = new Screen();
+			UseHomeAsFilesFolder();
 			deviceCulture = CultureInfo.CurrentCulture;
 			deviceUICulture = CultureInfo.CurrentUICulture;
 			Queue = new MainQueue(Thread.CurrentThread);
 			previousContext = SynchronizationContext.Current;
 			SynchronizationContext.SetSynchronizationContext(Queue);
 			Android.Runtime.ResourceIdManager.Load(activityType.Assembly);
-			Application.Context = new Application(activityType.Assembly);
+			Application.Current = new Application(activityType.Assembly);
 
 			activity = (Activity)Activator.CreateInstance(activityType);
-			Screen.Print("Activity " + activity.Label + " created");
 			activity.Create();
 			activity.Start();
 			activity.Resume();
-			Pages?.Refresh();
 		}
 
-		/// <summary>Pumps the main queue until the condition holds or the timeout passes; returns the condition.</summary>
+		/// <summary>
+		/// Pumps the main queue until the condition holds or the timeout passes; returns the condition.
+		/// An exception thrown on the main thread is printed as the app's crash and thrown from here.
+		/// </summary>
 		public static bool RunUntil(Func<bool> condition, TimeSpan timeout)
 		{
 			CheckMainThread();
-			return Queue.RunUntil(condition, timeout, () => Pages?.Refresh());
+			try
+			{
+				return Queue.RunUntil(condition, timeout, () => Pages?.Refresh());
+			}
+			catch (Exception ex)
+			{
+				Screen.Print("FATAL EXCEPTION: main: " + ex);
+				throw;
+			}
 		}
 
 		/// <summary>Pumps the main queue for this long.</summary>
@@ -81,15 +92,16 @@ namespace Android.Host
 		public static void Sleep()
 		{
 			CheckMainThread();
-			activity.Pause();
+			if (activity.IsResumed)
+				activity.Pause();
 		}
 
 		/// <summary>Brings the app back (the activity resumes; Application.OnResume).</summary>
 		public static void Resume()
 		{
 			CheckMainThread();
-			activity.Resume();
-			Pages?.Refresh();
+			if (!activity.IsResumed)
+				activity.Resume();
 		}
 
 		/// <summary>
@@ -101,10 +113,12 @@ namespace Android.Host
 		{
 			if (Queue == null)
 				return;
-			CheckMainThread();
+			// From another thread (a driver that lost its main thread) the process just ends.
+			var onMainThread = Queue.IsMainThread;
 			try
 			{
-				activity?.Pause();
+				if (onMainThread && activity?.IsResumed == true)
+					activity.Pause();
 			}
 			finally
 			{
@@ -115,13 +129,29 @@ namespace Android.Host
 				Xamarin.Forms.Forms.Reset();
 				Screen.Print("Process ended");
 				Queue = null;
-				SynchronizationContext.SetSynchronizationContext(previousContext);
-				CultureInfo.CurrentCulture = deviceCulture;
-				CultureInfo.CurrentUICulture = deviceUICulture;
+				if (onMainThread)
+				{
+					SynchronizationContext.SetSynchronizationContext(previousContext);
+					CultureInfo.CurrentCulture = deviceCulture;
+					CultureInfo.CurrentUICulture = deviceUICulture;
+				}
 				deviceCulture = deviceUICulture = null;
 				GC.Collect();
 				GC.WaitForPendingFinalizers();
 			}
+		}
+
+		/// <summary>
+		/// The app's files folder (SpecialFolder.Personal, always present on Android) is $HOME: .NET
+		/// takes Personal from XDG_DOCUMENTS_DIR, so that is pointed at $HOME and the folder is made.
+		/// </summary>
+		static void UseHomeAsFilesFolder()
+		{
+			var home = Environment.GetEnvironmentVariable("HOME");
+			if (string.IsNullOrEmpty(home))
+				throw new InvalidOperationException("Set HOME to the app's data folder before starting it");
+			Directory.CreateDirectory(home);
+			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", home);
 		}
 
 		static void CheckMainThread()

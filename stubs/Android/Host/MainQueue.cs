@@ -39,28 +39,6 @@ namespace Android.Host
 			}
 		}
 
-		public override void Send(SendOrPostCallback d, object state)
-		{
-			if (IsMainThread)
-			{
-				d(state);
-				return;
-			}
-			using (var done = new ManualResetEventSlim())
-			{
-				Exception failure = null;
-				Post(_ =>
-				{
-					try { d(state); }
-					catch (Exception ex) { failure = ex; }
-					finally { done.Set(); }
-				}, null);
-				done.Wait();
-				if (failure != null)
-					throw failure;
-			}
-		}
-
 		public void Post(Action action) => Post(_ => action(), null);
 
 		/// <summary>Posts the action once the delay has passed; the returned handle cancels it.</summary>

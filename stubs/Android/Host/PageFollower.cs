@@ -23,7 +23,7 @@ namespace Android.Host
 		readonly Application app;
 		readonly ConditionalWeakTable<Element, object> renderers = new ConditionalWeakTable<Element, object>();
 		List<Page> chain = new List<Page>();
-		bool refreshing, again;
+		bool shown, refreshing, again;
 
 		public PageFollower(Application app)
 		{
@@ -58,9 +58,18 @@ namespace Android.Host
 
 		void OnModalChanged(object sender, EventArgs e) => Refresh();
 
-		/// <summary>Brings the screen up to date with the pages; safe to call at any time on the main thread.</summary>
+		/// <summary>The activity is in front for the first time: the pages start to show.</summary>
+		public void Show()
+		{
+			shown = true;
+			Refresh();
+		}
+
+		/// <summary>Brings the screen up to date with the pages (once shown); safe to call at any time on the main thread.</summary>
 		public void Refresh()
 		{
+			if (!shown)
+				return;
 			if (refreshing)
 			{
 				again = true;
@@ -115,11 +124,7 @@ namespace Android.Host
 			foreach (var gone in left)
 				gone.SendDisappearing();
 			foreach (var come in visible.Skip(same))
-			{
-				if (chain != visible)
-					return;
 				come.SendAppearing();
-			}
 		}
 
 		static string Describe(Page page) => page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : " \"" + page.Title + "\"");

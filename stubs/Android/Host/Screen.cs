@@ -40,8 +40,11 @@ namespace Android.Host
 
 		internal void Print(string line)
 		{
-			Log.Add(line);
-			Console.WriteLine(line);
+			lock (Log)
+			{
+				Log.Add(line);
+				Console.WriteLine(line);
+			}
 		}
 
 		internal void Show(ScreenDialog dialog)
@@ -123,9 +126,11 @@ namespace Android.Host
 	{
 		/// <summary>When it fires (wall-clock time).</summary>
 		public DateTimeOffset TriggerAt { get; internal set; }
-		public Android.App.PendingIntent Operation { get; internal set; }
+		/// <summary>The broadcast it will send (its receiver component and extras).</summary>
+		public Android.Content.Intent Intent => Operation.Intent;
+		internal Android.App.PendingIntent Operation;
 		internal IDisposable Timer;
 
-		public override string ToString() => "Alarm at " + TriggerAt.ToLocalTime().ToString("u") + " for " + Operation.Intent;
+		public override string ToString() => "Alarm set for " + TriggerAt.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss") + ": " + Intent;
 	}
 }
