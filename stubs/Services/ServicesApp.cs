@@ -127,7 +127,8 @@ namespace BelsaFen.Stubs.Services
 
 			app.MapGet("/globalassets/gdpr/data-privacy-policy-{code}.htm", (string code) =>
 			{
-				var path = Path.Combine(data, "pages", "data-privacy-policy-" + code + ".htm");
+				// Codes match without case, as on a case-insensitive web server (Auto on a French phone asks "fr"); pages are named "EN", "FR".
+				var path = Path.Combine(data, "pages", "data-privacy-policy-" + code.ToUpperInvariant() + ".htm");
 				if (!languageCode.IsMatch(code) || !File.Exists(path))
 				{
 					return Results.NotFound();
