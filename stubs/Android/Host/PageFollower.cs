@@ -22,6 +22,7 @@ namespace Android.Host
 	{
 		readonly Application app;
 		readonly ConditionalWeakTable<Element, object> renderers = new ConditionalWeakTable<Element, object>();
+		readonly ConditionalWeakTable<Page, object> containers = new ConditionalWeakTable<Page, object>();
 		List<Page> chain = new List<Page>();
 		bool shown, refreshing, again;
 
@@ -39,6 +40,7 @@ namespace Android.Host
 
 		public void Detach()
 		{
+			shown = false;
 			app.PropertyChanged -= OnApplicationPropertyChanged;
 			app.DescendantAdded -= OnTreeChanged;
 			app.DescendantRemoved -= OnTreeChanged;
@@ -129,9 +131,20 @@ namespace Android.Host
 
 		static string Describe(Page page) => page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : " \"" + page.Title + "\"");
 
-		static void EnablePages(Page page)
+		void EnablePages(Page page)
 		{
 			page.IsPlatformEnabled = true;
+			// A navigation or tabbed page sets CurrentPage after its child is added or removed; the
+			// page it shows appears then, before a push or pop task completes, as on a phone.
+			if (page is IPageContainer<Page> && !containers.TryGetValue(page, out _))
+			{
+				containers.Add(page, null);
+				page.PropertyChanged += (sender, e) =>
+				{
+					if (e.PropertyName == nameof(IPageContainer<Page>.CurrentPage))
+						Refresh();
+				};
+			}
 			foreach (var child in ((IElementController)page).LogicalChildren.OfType<Page>())
 				EnablePages(child);
 		}
