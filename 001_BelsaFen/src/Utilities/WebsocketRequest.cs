@@ -38,9 +38,10 @@ namespace BelsaFen.Utilities
             WebsocketConnection.OnMessage += WebsocketConnection_OnMessage;
             WebsocketConnection.OnLog += WebsocketConnection_OnLog;
             WebsocketConnection.OnError += WebsocketConnection_OnError;
-            WebsocketConnection.Open(Uri);
-
+            // Created before Open: the events can come on another thread before Open returns.
             TaskCompletionSource = new TaskCompletionSource<string>();
+
+            WebsocketConnection.Open(Uri);
 
             CancellationTokenSource = new CancellationTokenSource();
 
