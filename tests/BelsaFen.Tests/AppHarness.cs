@@ -56,9 +56,13 @@ namespace BelsaFen.Tests
 			Environment.SetEnvironmentVariable("BELSAFEN_BRAND_URL", url);
 		}
 
+		/// <summary>
+		/// Stops the services while the app runs: its main queue is pumped until the stop is done.
+		/// </summary>
 		public void StopServices()
 		{
-			services.StopAsync().Wait();
+			var stop = System.Threading.Tasks.Task.Run(() => services.StopAsync());
+			Until(() => stop.IsCompleted, "the services stopped");
 			services = null;
 		}
 
