@@ -7,8 +7,6 @@ namespace BelsaFen
 	{
 		private string _languageCode;
 		private string _url;
-		
-		private const string LorneviaYachtingBrandDomain = "https://www.marine-brand.example";
 
 		public LegalViewModel(string languageCode)
 		{

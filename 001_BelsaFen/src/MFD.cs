@@ -59,10 +59,6 @@ namespace BelsaFen
 		{
 			var reply = await new WebsocketRequest(ip, RequestBody("DeviceInfo")).Execute();
 			var mfd = JsonConvert.DeserializeObject<WebsocketDeviceInfoRequestReponse>(reply).DeviceInfo;
-			if (mfd == null)
-			{
-				throw new Exception("No device in the reply from " + ip);
-			}
 			mfd.IP = ip;
 			return mfd;
 		}

@@ -85,10 +85,6 @@ namespace BelsaFen
 				Console.WriteLine("Not an MFD announcement: " + e.Message);
 				return;
 			}
-			if (mfd == null)
-			{
-				return;
-			}
 			Device.BeginInvokeOnMainThread(() =>
 			{
 				MFDDetected?.Invoke(this, new MFDDetectedEventArgs(mfd));
@@ -133,7 +129,7 @@ namespace BelsaFen
 			foreach (var registration in VesselRegistration.DirtyItems())
 			{
 				var mfds = registration.MFDs;
-				var filePaths = mfds.Where(mfd => !string.IsNullOrEmpty(mfd.NIFFilePath)).Select(mfd => mfd.NIFFilePath).ToList();
+				var filePaths = mfds.Select(mfd => mfd.NIFFilePath).ToList();
 				try
 				{
 					var reply = await HTTPManager.Upload(url, UploadFields(registration, mfds), filePaths);

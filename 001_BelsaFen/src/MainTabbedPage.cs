@@ -16,10 +16,6 @@ namespace BelsaFen
 		protected override void OnBindingContextChanged()
 		{
 			base.OnBindingContextChanged();
-			if (MainViewModel == null)
-			{
-				return;
-			}
 			Children.Clear();
 			foreach (var child in MainViewModel.GetTabbedPageChildren())
 			{
@@ -30,19 +26,19 @@ namespace BelsaFen
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			MainViewModel?.OnAppearing();
+			MainViewModel.OnAppearing();
 		}
 
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
-			MainViewModel?.OnDisappearing();
+			MainViewModel.OnDisappearing();
 		}
 
 		protected override void OnCurrentPageChanged()
 		{
 			base.OnCurrentPageChanged();
-			MainViewModel?.CurrentPageChanged(CurrentPage);
+			MainViewModel.CurrentPageChanged(CurrentPage);
 		}
 	}
 }

@@ -69,11 +69,7 @@ namespace BelsaFen
 			var viewModelName = viewModelType.Name;
 			var pageName = viewModelName.Substring(0, viewModelName.Length - "ViewModel".Length) + "Page";
 			var pageType = typeof(NavigationManager).GetTypeInfo().Assembly.DefinedTypes
-				.FirstOrDefault(type => type.Name == pageName && typeof(Page).GetTypeInfo().IsAssignableFrom(type));
-			if (pageType == null)
-			{
-				throw new InvalidOperationException("No page named " + pageName + " for " + viewModelName);
-			}
+				.First(type => type.Name == pageName && typeof(Page).GetTypeInfo().IsAssignableFrom(type));
 			return pageType.AsType();
 		}
 	}

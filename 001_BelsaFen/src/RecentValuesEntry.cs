@@ -11,8 +11,6 @@ namespace BelsaFen
 	/// </summary>
 	public class RecentValuesEntry : ContentView
 	{
-		List<string> pickerItems;
-
 		public Entry Entry { get; }
 
 		public Picker Picker { get; }
@@ -24,12 +22,11 @@ namespace BelsaFen
 		/// </summary>
 		public List<string> PickerItems
 		{
-			get { return pickerItems; }
+			get { return (List<string>)Picker.ItemsSource; }
 			set
 			{
-				pickerItems = value;
 				Picker.ItemsSource = value;
-				Picker.IsVisible = value != null && value.Count > 0;
+				Picker.IsVisible = value.Count > 0;
 			}
 		}
 

@@ -22,17 +22,9 @@ namespace BelsaFen
 		{
 			base.OnBindingContextChanged();
 
-			if (viewModel != null)
-			{
-				viewModel.PropertyChanged -= ViewModelPropertyChanged;
-			}
-
-			viewModel = BindingContext as WebViewViewModel;
-			if (viewModel != null)
-			{
-				// The URL may arrive later, as LegalViewModel sets Source after checking the site.
-				viewModel.PropertyChanged += ViewModelPropertyChanged;
-			}
+			viewModel = (WebViewViewModel)BindingContext;
+			// The URL may arrive later, as LegalViewModel sets Source after checking the site.
+			viewModel.PropertyChanged += ViewModelPropertyChanged;
 
 			var helpViewModel = BindingContext as HelpWebViewViewModel;
 			ActionButton.IsVisible = helpViewModel != null && !string.IsNullOrEmpty(helpViewModel.ButtonText);
@@ -42,7 +34,7 @@ namespace BelsaFen
 
 		void ViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == "Source" || e.PropertyName == "SourceContent")
+			if (e.PropertyName == "Source")
 			{
 				ShowSource();
 			}
@@ -50,11 +42,6 @@ namespace BelsaFen
 
 		void ShowSource()
 		{
-			if (viewModel == null)
-			{
-				return;
-			}
-
 			if (!string.IsNullOrEmpty(viewModel.SourceContent))
 			{
 				webView.Source = new HtmlWebViewSource { Html = viewModel.SourceContent };

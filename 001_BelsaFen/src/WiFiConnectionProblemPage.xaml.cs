@@ -31,13 +31,13 @@ namespace BelsaFen
 
 		void PopPage()
 		{
-			flowNavigation = (Parent as NavigationPage)?.Navigation ?? Navigation;
+			flowNavigation = ((NavigationPage)Parent).Navigation;
 			Navigation.PopAsync();
 		}
 
 		void LeaveRegistration()
 		{
-			(flowNavigation ?? Navigation).PopToRootAsync();
+			flowNavigation.PopToRootAsync();
 		}
 	}
 }

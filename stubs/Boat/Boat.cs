@@ -9,7 +9,6 @@ using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
@@ -47,24 +46,12 @@ namespace BelsaFen.Stubs.Boat
 		/// <summary>Loads the data file and starts every MFD in it.</summary>
 		public static Boat Start(string dataFile)
 		{
-			var root = JsonNode.Parse(File.ReadAllText(dataFile)) as JsonObject;
-			if (root?["MFDs"] is not JsonArray list)
-				throw new InvalidDataException(dataFile + ": no \"MFDs\" array");
-
 			var boat = new Boat();
-			try
+			foreach (var node in JsonNode.Parse(File.ReadAllText(dataFile))["MFDs"].AsArray())
 			{
-				foreach (var node in list)
-				{
-					var display = Display.FromJson(node as JsonObject, dataFile);
-					boat.displays.Add(display);
-					display.Start();
-				}
-			}
-			catch
-			{
-				boat.Dispose();
-				throw;
+				var display = Display.FromJson(node.AsObject());
+				boat.displays.Add(display);
+				display.Start();
 			}
 			return boat;
 		}
@@ -72,10 +59,7 @@ namespace BelsaFen.Stubs.Boat
 		/// <summary>Switches one MFD off: it stops announcing and closes its listeners and connections.</summary>
 		public void StopMFD(string name)
 		{
-			var display = displays.FirstOrDefault(d => d.Info.Name == name);
-			if (display == null)
-				throw new ArgumentException("No MFD named \"" + name + "\"", nameof(name));
-			display.Stop();
+			displays.First(d => d.Info.Name == name).Stop();
 		}
 
 		public void Dispose()
@@ -98,42 +82,21 @@ namespace BelsaFen.Stubs.Boat
 			TcpListener websocketListener;
 			TcpListener connectionListener;
 			Socket announcer;
-			int stopped;
 
-			public static Display FromJson(JsonObject mfd, string dataFile)
+			// An MFD entry of the data file; its IP is a loopback address 127.0.0.x.
+			public static Display FromJson(JsonObject mfd)
 			{
-				if (mfd == null)
-					throw new InvalidDataException(dataFile + ": an MFD entry is not an object");
-
-				string Field(string name) =>
-					mfd[name] is JsonValue value && value.TryGetValue(out string text) && text.Length > 0
-						? text
-						: throw new InvalidDataException(dataFile + ": an MFD has no \"" + name + "\"");
-
 				var info = new BoatMFD
 				{
-					Name = Field("Name"),
-					Brand = Field("Brand"),
-					Model = Field("Model"),
-					SerialNumber = Field("SerialNumber"),
-					UUID = Field("UUID"),
-					IP = Field("IP"),
+					Name = (string)mfd["Name"],
+					Brand = (string)mfd["Brand"],
+					Model = (string)mfd["Model"],
+					SerialNumber = (string)mfd["SerialNumber"],
+					UUID = (string)mfd["UUID"],
+					IP = (string)mfd["IP"],
 				};
 
-				// Only loopback addresses 127.0.0.x are bound.
-				if (!IPAddress.TryParse(info.IP, out var address) || address.AddressFamily != AddressFamily.InterNetwork
-					|| address.GetAddressBytes() is not [127, 0, 0, _])
-					throw new InvalidDataException(dataFile + ": " + info.Name + ": IP must be 127.0.0.x, not " + info.IP);
-
-				if (mfd["DeviceList"] is not JsonObject list)
-					throw new InvalidDataException(dataFile + ": " + info.Name + ": no \"DeviceList\" object");
-				foreach (var category in DeviceListCategories)
-				{
-					if (list[category] is not JsonArray)
-						throw new InvalidDataException(dataFile + ": " + info.Name + ": DeviceList has no \"" + category + "\" array");
-				}
-
-				var display = new Display { Info = info, deviceList = list };
+				var display = new Display { Info = info, deviceList = mfd["DeviceList"].AsObject() };
 				display.device = new JsonObject
 				{
 					["Name"] = info.Name,
@@ -189,14 +152,13 @@ namespace BelsaFen.Stubs.Boat
 				_ = Announce();
 			}
 
+			// Called again by Dispose after StopMFD; each step does nothing the second time.
 			public void Stop()
 			{
-				if (Interlocked.Exchange(ref stopped, 1) == 1)
-					return;
 				stop.Cancel();
-				websocketListener?.Stop();
-				connectionListener?.Stop();
-				announcer?.Dispose();
+				websocketListener.Stop();
+				connectionListener.Stop();
+				announcer.Dispose();
 				foreach (var socket in connections.Keys)
 					socket.Dispose();
 			}
@@ -268,18 +230,11 @@ namespace BelsaFen.Stubs.Boat
 						{
 							await serve(socket, stop.Token);
 						}
-						catch (Exception e) when (e is WebSocketException || e is IOException || e is SocketException)
+						catch (Exception e)
 						{
-							// The client went away; that ends this connection only.
-						}
-						catch (Exception e) when (!(e is OperationCanceledException))
-						{
-							if (!stop.IsCancellationRequested)
+							// The client going away or the MFD stopping ends this connection only; anything else is reported.
+							if (!(e is WebSocketException || e is IOException || e is SocketException || e is OperationCanceledException) && !stop.IsCancellationRequested)
 								Console.Error.WriteLine(Info.Name + ": connection on port " + ((IPEndPoint)listener.LocalEndpoint).Port + ": " + e.Message);
-						}
-						catch (OperationCanceledException)
-						{
-							// Stopped, or the client took too long.
 						}
 						finally
 						{
@@ -291,56 +246,33 @@ namespace BelsaFen.Stubs.Boat
 			}
 
 			// Connection request: 8 bytes 0x00,0x06,id(2),sequence(4). Reply: 0x00,0x07,id,sequence,
-			// 0x00, then the model in 32 NUL-padded ASCII bytes.
+			// 0x00, then the model in 32 NUL-padded ASCII bytes (the zeros are the new array's).
 			async Task ServeConnectionRequest(Socket socket, CancellationToken token)
 			{
-				socket.NoDelay = true;
-				using var timeout = CancellationTokenSource.CreateLinkedTokenSource(token);
-				timeout.CancelAfter(TimeSpan.FromSeconds(10));
-
 				var request = new byte[8];
 				int read = 0;
 				while (read < request.Length)
 				{
-					int n = await socket.ReceiveAsync(request.AsMemory(read), SocketFlags.None, timeout.Token);
+					int n = await socket.ReceiveAsync(request.AsMemory(read), SocketFlags.None, token);
 					if (n == 0)
 						return;
 					read += n;
 				}
-				if (request[0] != 0x00 || request[1] != 0x06)
-					return;
 
 				var reply = new byte[9 + 32];
-				reply[0] = 0x00;
 				reply[1] = 0x07;
 				Array.Copy(request, 2, reply, 2, 6);
-				reply[8] = 0x00;
 				var model = Encoding.ASCII.GetBytes(Info.Model);
 				Array.Copy(model, 0, reply, 9, Math.Min(32, model.Length));
-				await socket.SendAsync(reply, SocketFlags.None, timeout.Token);
-
-				// The client closes once it has read the reply.
-				var rest = new byte[256];
-				while (await socket.ReceiveAsync(rest, SocketFlags.None, timeout.Token) > 0)
-				{
-					// Anything more from the client is not a request; it is read and dropped.
-				}
+				await socket.SendAsync(reply, SocketFlags.None, token);
 			}
 
 			async Task ServeWebsocket(Socket socket, CancellationToken token)
 			{
 				using var stream = new NetworkStream(socket, ownsSocket: false);
-				string key;
-				using (var timeout = CancellationTokenSource.CreateLinkedTokenSource(token))
-				{
-					timeout.CancelAfter(TimeSpan.FromSeconds(10));
-					key = await ReadHandshake(stream, timeout.Token);
-				}
+				var key = await ReadHandshake(stream, token);
 				if (key == null)
-				{
-					await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 400 Bad Request\r\nConnection: close\r\nContent-Length: 0\r\n\r\n"), token);
 					return;
-				}
 
 				var accept = Convert.ToBase64String(SHA1.HashData(Encoding.ASCII.GetBytes(key + WebsocketAcceptGuid)));
 				await stream.WriteAsync(Encoding.ASCII.GetBytes(
@@ -364,11 +296,6 @@ namespace BelsaFen.Stubs.Boat
 						await websocket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", token);
 						return;
 					}
-					if (result.MessageType != WebSocketMessageType.Text)
-					{
-						await websocket.CloseAsync(WebSocketCloseStatus.InvalidMessageType, "text requests only", token);
-						return;
-					}
 
 					var reply = Answer(Encoding.UTF8.GetString(message.ToArray()));
 					if (reply == null)
@@ -381,55 +308,28 @@ namespace BelsaFen.Stubs.Boat
 			}
 
 			// Reads the HTTP upgrade request up to its blank line; returns its Sec-WebSocket-Key, or
-			// null when it is not a websocket upgrade.
+			// null when the client went away first.
 			static async Task<string> ReadHandshake(Stream stream, CancellationToken token)
 			{
 				var header = new List<byte>();
 				var one = new byte[1];
-				while (header.Count < 16384)
+				while (!(header.Count >= 4 && header[^4] == '\r' && header[^3] == '\n' && header[^2] == '\r' && header[^1] == '\n'))
 				{
 					if (await stream.ReadAsync(one, token) == 0)
 						return null;
 					header.Add(one[0]);
-					int n = header.Count;
-					if (n >= 4 && header[n - 4] == '\r' && header[n - 3] == '\n' && header[n - 2] == '\r' && header[n - 1] == '\n')
-						break;
 				}
 
-				var lines = Encoding.ASCII.GetString(header.ToArray()).Split("\r\n");
-				if (!lines[0].StartsWith("GET ", StringComparison.Ordinal))
-					return null;
-
-				string key = null;
-				bool upgrade = false;
-				foreach (var line in lines.Skip(1))
-				{
-					int colon = line.IndexOf(':');
-					if (colon <= 0)
-						continue;
-					var name = line.Substring(0, colon).Trim();
-					var value = line.Substring(colon + 1).Trim();
-					if (name.Equals("Sec-WebSocket-Key", StringComparison.OrdinalIgnoreCase))
-						key = value;
-					else if (name.Equals("Upgrade", StringComparison.OrdinalIgnoreCase))
-						upgrade = value.Equals("websocket", StringComparison.OrdinalIgnoreCase);
-				}
-				return upgrade && !string.IsNullOrEmpty(key) ? key : null;
+				const string keyHeader = "Sec-WebSocket-Key:";
+				return Encoding.ASCII.GetString(header.ToArray()).Split("\r\n")
+					.Where(line => line.StartsWith(keyHeader, StringComparison.OrdinalIgnoreCase))
+					.Select(line => line.Substring(keyHeader.Length).Trim())
+					.FirstOrDefault();
 			}
 
 			string Answer(string requestText)
 			{
-				string request;
-				try
-				{
-					request = JsonNode.Parse(requestText)?["Request"]?.GetValue<string>();
-				}
-				catch (Exception e) when (e is JsonException || e is InvalidOperationException || e is FormatException)
-				{
-					return null;
-				}
-
-				switch (request)
+				switch ((string)JsonNode.Parse(requestText)["Request"])
 				{
 					case "DeviceInfo":
 						return new JsonObject { ["Device"] = device.DeepClone() }.ToJsonString();

@@ -1,29 +1,23 @@
-// Stand-in for switching on the boat's MFDs: starts them from a data file and runs until Ctrl+C.
+// Stand-in for switching on the boat's MFDs: starts them from boat.json and runs until Ctrl+C.
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace BelsaFen.Stubs.Boat
 {
 	static class Program
 	{
-		static int Main(string[] args)
+		static void Main()
 		{
-			var dataFile = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "boat.json");
-
-			using var boat = Boat.Start(dataFile);
+			var boat = Boat.Start(Path.Combine(AppContext.BaseDirectory, "boat.json"));
 			foreach (var mfd in boat.MFDs)
 				Console.WriteLine("MFD \"" + mfd.Name + "\" (" + mfd.Brand + " " + mfd.Model + ") on " + mfd.IP
 					+ ": websocket port " + Boat.WebsocketPort + ", TCP port " + Boat.ConnectionPort
 					+ ", announcing to " + Boat.MulticastGroup + ":" + Boat.MulticastPort);
 
-			using var stopped = new ManualResetEventSlim();
-			using var interrupt = PosixSignalRegistration.Create(PosixSignal.SIGINT, context => { context.Cancel = true; stopped.Set(); });
-			using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context => { context.Cancel = true; stopped.Set(); });
+			// Ctrl+C ends the process, which closes the MFDs' sockets.
 			Console.WriteLine("Running; Ctrl+C stops.");
-			stopped.Wait();
-			return 0;
+			Thread.Sleep(Timeout.Infinite);
 		}
 	}
 }

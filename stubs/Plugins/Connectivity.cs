@@ -7,12 +7,6 @@ namespace Plugin.Connectivity.Abstractions
 {
 	public class ConnectivityChangedEventArgs : EventArgs
 	{
-		public ConnectivityChangedEventArgs(bool isConnected)
-		{
-			IsConnected = isConnected;
-		}
-
-		public bool IsConnected { get; }
 	}
 
 	public interface IConnectivity
@@ -31,60 +25,38 @@ namespace Plugin.Connectivity
 	}
 
 	/// <summary>
-	/// Listens to the machine's network-change notifications while anyone is subscribed and
-	/// passes each one on with the machine's current network availability.
+	/// Listens to the machine's network-change notifications while anyone is subscribed (the app
+	/// subscribes and unsubscribes on its main thread) and passes each one on.
 	/// </summary>
 	class MachineConnectivity : IConnectivity
 	{
-		readonly object gate = new object();
 		EventHandler<ConnectivityChangedEventArgs> handlers;
 
 		public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged
 		{
 			add
 			{
-				lock (gate)
+				if (handlers == null)
 				{
-					if (handlers == null)
-					{
-						NetworkChange.NetworkAddressChanged += OnAddressChanged;
-						NetworkChange.NetworkAvailabilityChanged += OnAvailabilityChanged;
-					}
-					handlers += value;
+					NetworkChange.NetworkAddressChanged += Raise;
+					NetworkChange.NetworkAvailabilityChanged += Raise;
 				}
+				handlers += value;
 			}
 			remove
 			{
-				lock (gate)
+				handlers -= value;
+				if (handlers == null)
 				{
-					handlers -= value;
-					if (handlers == null)
-					{
-						NetworkChange.NetworkAddressChanged -= OnAddressChanged;
-						NetworkChange.NetworkAvailabilityChanged -= OnAvailabilityChanged;
-					}
+					NetworkChange.NetworkAddressChanged -= Raise;
+					NetworkChange.NetworkAvailabilityChanged -= Raise;
 				}
 			}
 		}
 
-		void OnAddressChanged(object sender, EventArgs e)
+		void Raise(object sender, EventArgs e)
 		{
-			Raise(NetworkInterface.GetIsNetworkAvailable());
-		}
-
-		void OnAvailabilityChanged(object sender, NetworkAvailabilityEventArgs e)
-		{
-			Raise(e.IsAvailable);
-		}
-
-		void Raise(bool isConnected)
-		{
-			EventHandler<ConnectivityChangedEventArgs> copy;
-			lock (gate)
-			{
-				copy = handlers;
-			}
-			copy?.Invoke(this, new ConnectivityChangedEventArgs(isConnected));
+			handlers?.Invoke(this, new ConnectivityChangedEventArgs());
 		}
 	}
 }

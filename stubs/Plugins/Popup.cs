@@ -27,8 +27,6 @@ namespace Rg.Plugins.Popup.Services
 
 		readonly List<PopupPage> stack = new List<PopupPage>();
 
-		public IReadOnlyList<PopupPage> PopupStack => stack.AsReadOnly();
-
 		public Task PushAsync(PopupPage page)
 		{
 			page.Parent = Application.Current;

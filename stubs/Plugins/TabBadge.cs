@@ -12,10 +12,5 @@ namespace Plugin.Badge.Abstractions
 		{
 			return (string)view.GetValue(BadgeTextProperty);
 		}
-
-		public static void SetBadgeText(BindableObject view, string value)
-		{
-			view.SetValue(BadgeTextProperty, value);
-		}
 	}
 }

@@ -96,11 +96,6 @@ namespace Websockets
 
 		async Task SendAsync(string message)
 		{
-			if (socket.State != WebSocketState.Open)
-			{
-				OnLog?.Invoke("Not sent, the socket is " + socket.State);
-				return;
-			}
 			try
 			{
 				var bytes = Encoding.UTF8.GetBytes(message);
@@ -164,16 +159,9 @@ namespace Websockets
 					continue;
 				}
 
-				var bytes = message.ToArray();
+				var text = Encoding.UTF8.GetString(message.ToArray());
 				message.SetLength(0);
-				if (result.MessageType == WebSocketMessageType.Text)
-				{
-					OnMessage?.Invoke(Encoding.UTF8.GetString(bytes));
-				}
-				else
-				{
-					OnLog?.Invoke("Ignored a binary message of " + bytes.Length + " bytes");
-				}
+				OnMessage?.Invoke(text);
 			}
 		}
 

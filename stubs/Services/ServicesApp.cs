@@ -19,7 +19,6 @@ namespace BelsaFen.Stubs.Services
 	{
 		static readonly object uploadLock = new object();
 		static readonly Regex encodedWord = new Regex(@"=\?([^?]+)\?[Bb]\?([A-Za-z0-9+/=]*)\?=");
-		static readonly Regex languageCode = new Regex("^[A-Za-z0-9_-]+$");
 		static readonly JsonSerializerOptions readOptions = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
 		static readonly JsonSerializerOptions replyOptions = new JsonSerializerOptions();
 		static readonly JsonSerializerOptions writeOptions = new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -31,27 +30,13 @@ namespace BelsaFen.Stubs.Services
 			public List<string> Permissions { get; set; }
 		}
 
-		public class Credentials
-		{
-			public string Username { get; set; }
-			public string Password { get; set; }
-		}
-
 		/// <summary>
-		/// Builds the app on url (host must be 127.0.0.1; port 0 picks a free one, read it from app.Urls),
+		/// Builds the app on url (http://127.0.0.1:port; port 0 picks a free one, read it from app.Urls),
 		/// serving from dataFolder (users.json, pages/, uploads/), and starts it.
 		/// </summary>
 		public static WebApplication Start(string url, string dataFolder)
 		{
-			if (new Uri(url).Host != "127.0.0.1")
-			{
-				throw new ArgumentException("The services stand-in binds 127.0.0.1 only: " + url);
-			}
 			var data = Path.GetFullPath(dataFolder);
-			if (!File.Exists(Path.Combine(data, "users.json")))
-			{
-				throw new FileNotFoundException("No users.json in the data folder " + data);
-			}
 			var builder = WebApplication.CreateBuilder();
 			builder.WebHost.UseUrls(url);
 			builder.Logging.SetMinimumLevel(LogLevel.Warning);
@@ -59,16 +44,9 @@ namespace BelsaFen.Stubs.Services
 
 			app.MapPost("/api/ValidateUser", async (HttpContext context) =>
 			{
-				Credentials credentials;
-				try
-				{
-					credentials = await JsonSerializer.DeserializeAsync<Credentials>(context.Request.Body, readOptions);
-				}
-				catch (JsonException)
-				{
-					return Results.BadRequest();
-				}
-				var user = credentials == null ? null : FindUser(data, credentials.Username);
+				// The body's "username" and "password" read as a User's UserName and Password.
+				var credentials = await JsonSerializer.DeserializeAsync<User>(context.Request.Body, readOptions);
+				var user = FindUser(data, credentials.UserName);
 				return Results.Json(user != null && user.Password == credentials.Password, replyOptions);
 			});
 
@@ -79,46 +57,24 @@ namespace BelsaFen.Stubs.Services
 				{
 					return Results.Json(new { Status = 0, Permissions = new string[0] }, replyOptions);
 				}
-				return Results.Json(new { Status = 1, Permissions = user.Permissions ?? new List<string>() }, replyOptions);
+				return Results.Json(new { Status = 1, Permissions = user.Permissions }, replyOptions);
 			});
 
 			app.MapPost("/api/UploadRegistration", async (HttpContext context) =>
 			{
-				if (!context.Request.HasFormContentType || !context.Request.ContentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
-				{
-					return Results.BadRequest();
-				}
-				IFormCollection form;
-				try
-				{
-					form = await context.Request.ReadFormAsync();
-				}
-				catch (Exception e) when (e is InvalidDataException || e is IOException)
-				{
-					return Results.BadRequest();
-				}
+				var form = await context.Request.ReadFormAsync();
 				var files = form.Files.GetFiles("NIF");
 				if (string.IsNullOrEmpty(form["TypeNumber"].ToString()) || files.Count == 0)
 				{
 					return Results.BadRequest();
 				}
-				var names = new List<string>();
-				foreach (var file in files)
-				{
-					var name = Path.GetFileName(DecodeEncodedWords(file.FileName));
-					if (name.Length == 0 || name == "." || name == ".." || name == "registration.json")
-					{
-						return Results.BadRequest();
-					}
-					names.Add(name);
-				}
 				var fields = form.Keys.ToDictionary(key => key, key => form[key].ToString());
 				var folder = NewUploadFolder(Path.Combine(data, "uploads"));
-				for (int i = 0; i < files.Count; i++)
+				foreach (var file in files)
 				{
-					using (var target = File.Create(Path.Combine(folder, names[i])))
+					using (var target = File.Create(Path.Combine(folder, Path.GetFileName(DecodeEncodedWords(file.FileName)))))
 					{
-						await files[i].CopyToAsync(target);
+						await file.CopyToAsync(target);
 					}
 				}
 				await File.WriteAllTextAsync(Path.Combine(folder, "registration.json"), JsonSerializer.Serialize(fields, writeOptions));
@@ -129,7 +85,7 @@ namespace BelsaFen.Stubs.Services
 			{
 				// Codes match without case, as on a case-insensitive web server (Auto on a French phone asks "fr"); pages are named "EN", "FR".
 				var path = Path.Combine(data, "pages", "data-privacy-policy-" + code.ToUpperInvariant() + ".htm");
-				if (!languageCode.IsMatch(code) || !File.Exists(path))
+				if (!File.Exists(path))
 				{
 					return Results.NotFound();
 				}
@@ -142,10 +98,6 @@ namespace BelsaFen.Stubs.Services
 
 		static User FindUser(string data, string userName)
 		{
-			if (string.IsNullOrEmpty(userName))
-			{
-				return null;
-			}
 			var users = JsonSerializer.Deserialize<List<User>>(File.ReadAllText(Path.Combine(data, "users.json")), readOptions);
 			return users.FirstOrDefault(u => string.Equals(u.UserName, userName, StringComparison.OrdinalIgnoreCase));
 		}
@@ -155,17 +107,7 @@ namespace BelsaFen.Stubs.Services
 		/// </summary>
 		static string DecodeEncodedWords(string text)
 		{
-			return encodedWord.Replace(text, match =>
-			{
-				try
-				{
-					return Encoding.GetEncoding(match.Groups[1].Value).GetString(Convert.FromBase64String(match.Groups[2].Value));
-				}
-				catch (Exception e) when (e is ArgumentException || e is FormatException)
-				{
-					return match.Value;
-				}
-			});
+			return encodedWord.Replace(text, match => Encoding.GetEncoding(match.Groups[1].Value).GetString(Convert.FromBase64String(match.Groups[2].Value)));
 		}
 
 		/// <summary>

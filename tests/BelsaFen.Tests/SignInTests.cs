@@ -154,6 +154,7 @@ namespace BelsaFen.Tests
 				AndroidHost.Stop();
 				app.Start();
 				Assert.Equal("fr-FR", AppStrings.Culture.Name);
+				Assert.Equal("fr-FR", CultureInfo.CurrentUICulture.Name);
 				settings = OpenSettings((MainTabbedPage)Application.Current.MainPage);
 				Assert.Equal("Français", Row(settings, AppStrings.Language).Detail);
 				Assert.Equal(AppStrings.ResourceManager.GetString("SettingsPageTitle", new CultureInfo("fr-FR")), settings.Title);

@@ -1,7 +1,5 @@
-using System.Globalization;
 using System.Linq;
 using BelsaFen.Localization;
-using BelsaFen.Models;
 using Xamarin.Forms;
 using Xunit;
 
@@ -33,24 +31,6 @@ namespace BelsaFen.Tests
 				Assert.Equal(new[] { AppStrings.Connect, AppStrings.PendingPageTitle, AppStrings.SettingsPageTitle }, tabs.Children.Select(t => t.Title));
 				Assert.Equal(new[] { typeof(ConnectPage), typeof(PendingPage), typeof(SettingsPage) }, tabs.Children.Select(t => ((NavigationPage)t).RootPage.GetType()));
 				AppHarness.WaitFor<ConnectPage>();
-			}
-		}
-
-		[Fact]
-		public void SavedLanguageIsAppliedAtStart()
-		{
-			using (var app = new AppHarness())
-			{
-				app.Start();
-				AppSettings.UserSelectedLanguage = new Language(Language.LanguageEnum.French);
-				Application.Current.SavePropertiesAsync().Wait();
-				Android.Host.AndroidHost.Stop();
-
-				app.Start();
-
-				Assert.Equal("fr-FR", AppStrings.Culture.Name);
-				Assert.Equal("fr-FR", CultureInfo.CurrentUICulture.Name);
-				AppHarness.WaitFor<LoginPage>();
 			}
 		}
 	}

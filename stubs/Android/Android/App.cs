@@ -105,7 +105,7 @@ namespace Android.App
 				var button = new Button(builder.Context) { Text = text };
 				button.DefaultClick = () =>
 				{
-					handler?.Invoke(this, new DialogClickEventArgs(which));
+					handler?.Invoke(this, new DialogClickEventArgs());
 					Dismiss();
 				};
 				buttons[which] = button;

@@ -119,12 +119,6 @@ namespace Android.Content
 
 	public sealed class DialogClickEventArgs : EventArgs
 	{
-		internal DialogClickEventArgs(DialogButtonType which)
-		{
-			Which = which;
-		}
-
-		public DialogButtonType Which { get; }
 	}
 }
 
@@ -133,13 +127,7 @@ namespace Android.Content.PM
 	/// <summary>Answers for the one installed package: the app, from its AndroidManifest.xml.</summary>
 	public sealed class PackageManager
 	{
-		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
-		{
-			var package = Android.App.Application.Current.Package;
-			if (packageName != package.Name)
-				throw new ArgumentException("Package " + packageName + " is not installed");
-			return package;
-		}
+		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) => Android.App.Application.Current.Package;
 	}
 
 	[Flags]

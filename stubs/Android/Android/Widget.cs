@@ -53,7 +53,7 @@ namespace Android.Widget
 		Long = 1
 	}
 
-	/// <summary>A short message shown over the app, kept in Screen.Toasts.</summary>
+	/// <summary>A short message shown over the app, printed on the screen.</summary>
 	public sealed class Toast
 	{
 		readonly string text;
@@ -65,12 +65,6 @@ namespace Android.Widget
 
 		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
 
-		public void Show()
-		{
-			if (AndroidHost.Queue?.IsMainThread != true)
-				throw new InvalidOperationException("Can't toast on a thread that has not called Looper.prepare()");
-			AndroidHost.Screen.Toasts.Add(text);
-			AndroidHost.Screen.Print("Toast: " + text);
-		}
+		public void Show() => AndroidHost.Screen.Print("Toast: " + text);
 	}
 }

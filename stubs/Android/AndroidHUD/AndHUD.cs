@@ -16,10 +16,10 @@ namespace AndroidHUD
 
 		public static AndHUD Shared { get; } = new AndHUD();
 
-		/// <summary>Shows the spinner (progress -1) or a progress percentage, with the message.</summary>
+		/// <summary>Shows the spinner (the app always asks progress -1) with the message.</summary>
 		public void Show(Context context, string status, int progress, MaskType maskType)
 		{
-			Change((progress < 0 ? "Spinner" : "Progress " + progress + "%") + (string.IsNullOrEmpty(status) ? "" : ": " + status), null);
+			Change("Spinner" + (string.IsNullOrEmpty(status) ? "" : ": " + status), null);
 		}
 
 		public void ShowSuccessWithStatus(Context context, string status, MaskType maskType, TimeSpan? timeout)

@@ -34,20 +34,15 @@ namespace Android.Host
 		/// <summary>Starts the activity marked [Activity(MainLauncher = true)] in the assembly.</summary>
 		public static void StartMainLauncher(Assembly assembly)
 		{
-			var launcher = assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-			if (launcher == null)
-				throw new InvalidOperationException(assembly.GetName().Name + " has no activity with MainLauncher = true");
-			Start(launcher);
+			Start(assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true));
 		}
 
 		/// <summary>
 		/// Makes the calling thread the main thread, creates the activity and takes it through
-		/// OnCreate(null), OnStart and OnResume. A running app is stopped first.
+		/// OnCreate(null), OnStart and OnResume. Stop a running app first.
 		/// </summary>
 		public static void Start(Type activityType)
 		{
-			if (Queue != null)
-				Stop();
 			Screen = new Screen();
 			UseHomeAsFilesFolder();
 			deviceCulture = CultureInfo.CurrentCulture;
@@ -70,7 +65,6 @@ namespace Android.Host
 		/// </summary>
 		public static bool RunUntil(Func<bool> condition, TimeSpan timeout)
 		{
-			CheckMainThread();
 			try
 			{
 				return Queue.RunUntil(condition, timeout, () => Pages?.Refresh());
@@ -91,17 +85,13 @@ namespace Android.Host
 		/// <summary>Sends the app to the background (the activity pauses; Application.OnSleep).</summary>
 		public static void Sleep()
 		{
-			CheckMainThread();
-			if (activity.IsResumed)
-				activity.Pause();
+			activity.Pause();
 		}
 
 		/// <summary>Brings the app back (the activity resumes; Application.OnResume).</summary>
 		public static void Resume()
 		{
-			CheckMainThread();
-			if (!activity.IsResumed)
-				activity.Resume();
+			activity.Resume();
 		}
 
 		/// <summary>
@@ -148,18 +138,8 @@ namespace Android.Host
 		static void UseHomeAsFilesFolder()
 		{
 			var home = Environment.GetEnvironmentVariable("HOME");
-			if (string.IsNullOrEmpty(home))
-				throw new InvalidOperationException("Set HOME to the app's data folder before starting it");
 			Directory.CreateDirectory(home);
 			Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", home);
-		}
-
-		static void CheckMainThread()
-		{
-			if (Queue == null)
-				throw new InvalidOperationException("The app is not running; call AndroidHost.Start first");
-			if (!Queue.IsMainThread)
-				throw new InvalidOperationException("Drive the app from its main thread (the thread that called AndroidHost.Start)");
 		}
 	}
 }

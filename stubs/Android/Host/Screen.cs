@@ -27,8 +27,6 @@ namespace Android.Host
 		/// <summary>HUD states in order: "Spinner: msg" ("Spinner" without one), "Success: msg", "Error: msg", "Dismiss".</summary>
 		public List<string> Hud { get; } = new List<string>();
 
-		public List<string> Toasts { get; } = new List<string>();
-
 		/// <summary>The notifications now in the shade, one per tag and id.</summary>
 		public List<ScreenNotification> Notifications { get; } = new List<ScreenNotification>();
 
@@ -83,12 +81,7 @@ namespace Android.Host
 		public string Input
 		{
 			get => editText?.Text;
-			set
-			{
-				if (editText == null)
-					throw new InvalidOperationException(Kind + " \"" + Title + "\" has no text field");
-				editText.Text = value;
-			}
+			set => editText.Text = value;
 		}
 
 		/// <summary>Presses the button with this text. Call on the main thread; pump the queue afterwards.</summary>

@@ -42,8 +42,6 @@ namespace Java.Net
 	{
 		public InetSocketAddress(string host, int port)
 		{
-			if (port < 0 || port > 65535)
-				throw new ArgumentOutOfRangeException(nameof(port));
 			Host = host;
 			Port = port;
 		}
@@ -57,21 +55,13 @@ namespace Java.Net
 	{
 		readonly System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
 
-		/// <summary>Connects within the timeout (milliseconds, 0 = none); fails with an exception otherwise.</summary>
+		/// <summary>Connects within the timeout (milliseconds); fails with an exception otherwise.</summary>
 		public async Task ConnectAsync(SocketAddress remoteAddr, int timeout)
 		{
 			var address = (InetSocketAddress)remoteAddr;
-			using (var cancel = timeout > 0 ? new CancellationTokenSource(timeout) : new CancellationTokenSource())
+			using (var cancel = new CancellationTokenSource(timeout))
 			{
-				try
-				{
-					await socket.ConnectAsync(address.Host, address.Port, cancel.Token);
-				}
-				catch (OperationCanceledException)
-				{
-					socket.Dispose();
-					throw new TimeoutException("connect timed out");
-				}
+				await socket.ConnectAsync(address.Host, address.Port, cancel.Token);
 			}
 		}
 	}
@@ -88,17 +78,14 @@ namespace Java.IO
 			this.path = path;
 		}
 
-		/// <summary>Deletes the file or empty folder; false when it is missing or cannot be removed.</summary>
+		/// <summary>Deletes the file; false when it is missing or cannot be removed.</summary>
 		public bool Delete()
 		{
 			try
 			{
-				if (System.IO.File.Exists(path))
-					System.IO.File.Delete(path);
-				else if (System.IO.Directory.Exists(path))
-					System.IO.Directory.Delete(path);
-				else
+				if (!System.IO.File.Exists(path))
 					return false;
+				System.IO.File.Delete(path);
 				return true;
 			}
 			catch (Exception ex) when (ex is System.IO.IOException || ex is UnauthorizedAccessException)

@@ -14,7 +14,6 @@ namespace Xamarin.Forms.Platform.Android
 		protected void LoadApplication(Application application)
 		{
 			this.application = application;
-			AndroidHost.Pages?.Detach();
 			AndroidHost.Pages = new PageFollower(application);
 		}
 
