@@ -23,12 +23,7 @@ namespace BelsaFen
 		/// </summary>
 		public static async Task<T> GET<T>(string url, Dictionary<string, string> query)
 		{
-			using (var response = await Client.GetAsync(WithQuery(url, query)))
-			{
-				response.EnsureSuccessStatusCode();
-				var body = await response.Content.ReadAsStringAsync();
-				return JsonConvert.DeserializeObject<T>(body);
-			}
+			return JsonConvert.DeserializeObject<T>(await ReplyText(Client.GetAsync(WithQuery(url, query))));
 		}
 
 		/// <summary>
@@ -37,10 +32,8 @@ namespace BelsaFen
 		public static async Task<string> Post(string url, Dictionary<string, object> body)
 		{
 			using (var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"))
-			using (var response = await Client.PostAsync(url, content))
 			{
-				response.EnsureSuccessStatusCode();
-				return await response.Content.ReadAsStringAsync();
+				return await ReplyText(Client.PostAsync(url, content));
 			}
 		}
 
@@ -68,11 +61,19 @@ namespace BelsaFen
 					};
 					content.Add(file);
 				}
-				using (var response = await Client.PostAsync(url, content))
-				{
-					response.EnsureSuccessStatusCode();
-					return await response.Content.ReadAsStringAsync();
-				}
+				return await ReplyText(Client.PostAsync(url, content));
+			}
+		}
+
+		/// <summary>
+		/// The reply's text once the request is answered; a status other than 2xx throws.
+		/// </summary>
+		static async Task<string> ReplyText(Task<HttpResponseMessage> request)
+		{
+			using (var response = await request)
+			{
+				response.EnsureSuccessStatusCode();
+				return await response.Content.ReadAsStringAsync();
 			}
 		}
 
