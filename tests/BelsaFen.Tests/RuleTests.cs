@@ -91,7 +91,7 @@ namespace BelsaFen.Tests
 			var contents = new VesselContents();
 			contents.MultiFunctionalDevices.Add(new MultiFunctionalDevice { Name = "", Model = "RV-9 Pro" });
 			contents.MultiFunctionalDevices.Add(new MultiFunctionalDevice { Name = "Helm" });
-			contents.RadarDevices.Add(new RadarDevice { Name = "Halo" });
+			contents.RadarDevices.Add(new RadarDevice { Name = "Dome R20" });
 
 			var groups = new VesselContentsViewModel(contents).GroupedDeviceListViewModelList;
 
@@ -107,7 +107,7 @@ namespace BelsaFen.Tests
 			Assert.False(groups[0][0].IsEmptyItemPlaceholder);
 			Assert.Equal(AppStrings.VesselConfigurationCheckNoN2kDevicesFound, Assert.Single(groups[1]).Title);
 			Assert.True(groups[1][0].IsEmptyItemPlaceholder);
-			Assert.Equal("Halo", Assert.Single(groups[3]).Title);
+			Assert.Equal("Dome R20", Assert.Single(groups[3]).Title);
 		}
 
 		[Fact]
