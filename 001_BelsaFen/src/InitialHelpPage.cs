@@ -22,14 +22,8 @@ namespace BelsaFen
 
 		void NextButtonClicked()
 		{
-			if (vesselRegistration.TargetWiFi.IsConnected())
-			{
-				Navigation.PushAsync(new SelectMFDPage(vesselRegistration));
-			}
-			else
-			{
-				Navigation.PushAsync(new WiFiConnectionProblemPage(vesselRegistration.TargetWiFi));
-			}
+			var pushSelectMFDPage = new Command(() => Navigation.PushAsync(new SelectMFDPage(vesselRegistration)));
+			MFDInteractionPage.DispatchMFDOperation(this, vesselRegistration.TargetWiFi, pushSelectMFDPage);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+using BelsaFen.Models;
 
 namespace BelsaFen
 {
@@ -15,19 +16,24 @@ namespace BelsaFen
 			VesselRegistration = vesselRegistration;
 		}
 
-		/// <summary>
-		/// Runs the command when connected to the registration's target Wi-Fi, otherwise shows
-		/// the connection problem page for that network.
-		/// </summary>
 		protected void DispatchMFDOperation(Command command)
 		{
-			if (VesselRegistration.TargetWiFi.IsConnected())
+			DispatchMFDOperation(this, VesselRegistration.TargetWiFi, command);
+		}
+
+		/// <summary>
+		/// Runs the command when connected to targetWiFi, otherwise pushes the connection problem
+		/// page for that network from page.
+		/// </summary>
+		public static void DispatchMFDOperation(Page page, WiFi targetWiFi, Command command)
+		{
+			if (targetWiFi.IsConnected())
 			{
 				command.Execute(null);
 			}
 			else
 			{
-				Navigation.PushAsync(new WiFiConnectionProblemPage(VesselRegistration.TargetWiFi));
+				page.Navigation.PushAsync(new WiFiConnectionProblemPage(targetWiFi));
 			}
 		}
 	}
