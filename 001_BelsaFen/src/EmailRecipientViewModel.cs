@@ -66,7 +66,7 @@ namespace BelsaFen
 		public static bool IsValidEmail(string email)
 		{
 			if (!string.IsNullOrEmpty(email)) {
-				var match = Regex.Match(email, @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+				var match = Regex.Match(email, @"^([\w\.\-]+)@([\w\-]+)((\.[\w\-]+)*\.\w{2,})$");
 
 				if (match.Success) {
 					return true;

@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using System.Windows.Input;
+using System.Linq;
 
 namespace BelsaFen
 {
@@ -42,14 +43,16 @@ namespace BelsaFen
 		}
 
 		/// <summary>
-		/// Every non-null assignment adds another tap recognizer, and earlier ones are not removed.
-		/// An ICommand that is not a Command yields a null Command.
+		/// Each assignment replaces the tap recognizer of the earlier command with one for the new command.
 		/// </summary>
 		static void ClickCommandPropertyChanged(BindableObject bindable, object oldValue, object newValue)
 		{
+			var label = bindable as HyperTextLabel;
+			foreach (var old in label.GestureRecognizers.OfType<TapGestureRecognizer>().Where(t => t.Command == oldValue).ToList())
+				label.GestureRecognizers.Remove(old);
 			if(newValue == null) return;
-			(bindable as HyperTextLabel).GestureRecognizers.Add(
-			   new TapGestureRecognizer { Command = newValue as Command });
+			label.GestureRecognizers.Add(
+			   new TapGestureRecognizer { Command = newValue as ICommand });
 		}
 
 		/// <summary>

@@ -90,9 +90,8 @@ namespace BelsaFen
 			}
 			catch (Exception)
 			{
-				//if the request fails we asume the user has access 
-				//we check the logged in during login to determine if they have access
-				valid = true;
+				//if the request fails or its reply has no permission list the user gets no access
+				valid = false;
 			}
 
 			return valid;

@@ -25,6 +25,7 @@ namespace BelsaFen
             {
                 _detail = value;
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(DetailLabelIsVisible));
             }
         }
 
@@ -33,8 +34,7 @@ namespace BelsaFen
         public bool AllowSelection { get; set; }
 
         /// <summary>
-        /// Computed from Detail with no change notification of its own, so it only changes when the
-        /// binding reads Detail again.
+        /// Computed from Detail; setting Detail raises its change notification too.
         /// </summary>
         public bool DetailLabelIsVisible
         {

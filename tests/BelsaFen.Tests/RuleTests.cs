@@ -27,6 +27,7 @@ namespace BelsaFen.Tests
 			contents.WifiDevices.Add(new WiFiDevice { IPAddress = "10.0.0.1", ID = "b" });
 			contents.SonarDevices.Add(new SonarDevice { IP = "10.0.0.2", UnitName = "a" });
 			contents.SonarDevices.Add(new SonarDevice { IP = "10.0.0.2", UnitName = "b" });
+			contents.WeatherDevices.Add(new WeatherDevice { Manufacturer = "SkyLink Marine" });
 
 			var result = contents.DeduplicateContents();
 
@@ -35,6 +36,7 @@ namespace BelsaFen.Tests
 			Assert.Equal(2, result.RadarDevices.Count);
 			Assert.Equal("a", Assert.Single(result.WifiDevices).ID);
 			Assert.Equal("a", Assert.Single(result.SonarDevices).UnitName);
+			Assert.Equal("SkyLink Marine", Assert.Single(result.WeatherDevices).Manufacturer);
 			Assert.Equal(3, contents.MultiFunctionalDevices.Count);
 		}
 
@@ -79,10 +81,31 @@ namespace BelsaFen.Tests
 
 		[Theory]
 		[InlineData("first.last@boat-yard.co.nz", true)]
+		[InlineData("ann@mail.sea-marina.info", true)]
 		[InlineData("", false)]
 		public void EmailValidation(string email, bool valid)
 		{
 			Assert.Equal(valid, Validator.IsValidEmail(email));
+		}
+
+		// Any ICommand bound to the link runs on a tap, not only a Command.
+		[Fact]
+		public void HyperTextLabelTapRunsTheBoundCommand()
+		{
+			var command = new CountingCommand();
+			var label = new HyperTextLabel { ClickCommand = command };
+
+			var tap = Assert.Single(label.GestureRecognizers.OfType<Xamarin.Forms.TapGestureRecognizer>());
+			tap.Command.Execute(null);
+			Assert.Equal(1, command.Runs);
+		}
+
+		class CountingCommand : System.Windows.Input.ICommand
+		{
+			public int Runs;
+			public event System.EventHandler CanExecuteChanged { add { } remove { } }
+			public bool CanExecute(object parameter) => true;
+			public void Execute(object parameter) => Runs++;
 		}
 
 		[Fact]

@@ -191,11 +191,12 @@ namespace BelsaFen.Tests
 			}
 		}
 
-		// A wrong password, a user with neither permission and the services down each keep the
-		// login page with their own message.
+		// A wrong password, a user with neither permission or with no permission list, and the
+		// services down each keep the login page with their own message.
 		[Theory]
 		[InlineData(true, "certifier@example.com", "wrong", "WrongCredentials")]
 		[InlineData(true, "nobody@example.com", "secret3", "LogginResultAccountNotPermitted")]
+		[InlineData(true, "nolist@example.com", "secret4", "LogginResultAccountNotPermitted")]
 		[InlineData(false, "certifier@example.com", "secret1", "NetworkRequestError")]
 		public void FailedSignInStaysOnLoginWithMessage(bool servicesUp, string user, string password, string messageKey)
 		{

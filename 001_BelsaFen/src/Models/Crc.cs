@@ -31,7 +31,8 @@ namespace BelsaFen.Models
 
         /// <summary>
         /// Returns a new instance and leaves this one's lists unchanged. In each category it keeps
-        /// the first device seen for each key, in first-seen order.
+        /// the first device seen for each key, in first-seen order; weather devices, which have no
+        /// key, are all kept.
         /// </summary>
         public VesselContents DeduplicateContents()
         {
@@ -41,7 +42,8 @@ namespace BelsaFen.Models
                 N2KDevices = DeduplicateN2KDevices(N2KDevices),
                 RadarDevices = DeduplicateRadarDevices(RadarDevices),
                 SonarDevices = DeduplicateSonarDevices(SonarDevices),
-                WifiDevices = DeduplicateWifiDevices(WifiDevices)
+                WifiDevices = DeduplicateWifiDevices(WifiDevices),
+                WeatherDevices = WeatherDevices.ToList()
             };
 
             return deduplicatedVesselContent;

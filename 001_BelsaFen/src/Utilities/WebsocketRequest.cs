@@ -88,14 +88,14 @@ namespace BelsaFen.Utilities
         private void WebsocketConnection_OnError(string obj)
         {
             // A socket error faults the returned task with the error text.
-            TaskCompletionSource.SetException(new Exception(obj));
+            TaskCompletionSource.TrySetException(new Exception(obj));
             IsComplete = true;
         }
 
         private void WebsocketConnection_OnMessage(string obj)
         {
             // The first message completes the task, and the socket is then closed.
-            TaskCompletionSource.SetResult(obj);
+            TaskCompletionSource.TrySetResult(obj);
             WebsocketConnection.Close();
             IsComplete = true;
         }
