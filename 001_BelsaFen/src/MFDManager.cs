@@ -54,7 +54,7 @@ namespace BelsaFen
 			}
 			catch (Exception e)
 			{
-				// Stopping closes the socket under the pending receive, which lands here too.
+				// A socket error ends the listening here; a stop ends it without one.
 				Console.WriteLine("Stopped listening for MFDs: " + e.Message);
 			}
 			// A stop followed by a new start may own the flag by now; only this run's is cleared.

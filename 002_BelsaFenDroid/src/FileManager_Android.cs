@@ -61,8 +61,9 @@ namespace BelsaFen.Droid
             }
             catch (Exception ex)
             {
-                // Any copy failure is reported as FileManagerSaveFileException, and the original
-                // exception is not passed on.
+                // Any copy failure closes the file and is reported as FileManagerSaveFileException,
+                // and the original exception is not passed on.
+                fileStream.Close();
                 throw new FileManagerSaveFileException();
             }
             fileStream.Close();

@@ -82,8 +82,15 @@ namespace BelsaFen.Droid
 
                     var Socket = new Java.Net.Socket();
                     // The timeout is in milliseconds; a failed or timed-out connect ends in the
-                    // catch and returns false.
-                    await Socket.ConnectAsync(socketAddress, timeout);
+                    // catch and returns false. The socket is closed either way.
+                    try
+                    {
+                        await Socket.ConnectAsync(socketAddress, timeout);
+                    }
+                    finally
+                    {
+                        Socket.Close();
+                    }
 
                     return true;
 

@@ -20,11 +20,11 @@ namespace BelsaFen.Droid
         {
             base.OnElementChanged(e);
 
-            if (Control != null)
+            if (Control != null && e.NewElement != null)
             {
                 var element = e.NewElement as PlaceholderEditor;
-                // This assumes the element is a PlaceholderEditor; any other editor gives a null
-                // here.
+                // This renderer is exported for PlaceholderEditor only; a detached renderer gets
+                // no element and keeps its hint.
                 Control.Hint = element.Placeholder;
             }
         }

@@ -69,8 +69,9 @@ namespace BelsaFen.Droid
             if (ReceivingMulticastResult == false)
                 return;
 
-            // Closing the client makes the pending ReceiveAsync fail, which ends the wait.
+            // Cancelling ends the wait on the pending ReceiveAsync before closing the client fails it.
             ReceivingMulticastResult = false;
+            JoinMulticastCts?.Cancel();
             udpClient?.Close();
             udpClient = null;
         }
@@ -93,7 +94,8 @@ namespace BelsaFen.Droid
 
             IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(ip), 6633);
 
-            Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            // Disposed on every way out, so a failed connect, send or receive also closes it.
+            using Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             ConfigureTcpSocket(s);
 
             IAsyncResult result = s.BeginConnect(endPoint, null, null);
@@ -107,6 +109,8 @@ namespace BelsaFen.Droid
                 s.Close();
                 throw new Exception();
             }
+            // Ends the connect, throwing its error when the device refused it.
+            s.EndConnect(result);
 
             // Create sequence
             byte[] rndNumber = new byte[4];

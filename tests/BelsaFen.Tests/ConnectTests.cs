@@ -58,6 +58,16 @@ namespace BelsaFen.Tests
 			}
 		}
 
+		// Leaving the Connect tab stops the multicast listen, which then ends without an error.
+		[Fact]
+		public async System.Threading.Tasks.Task StoppedMulticastListenEndsWithoutError()
+		{
+			var sockets = new BelsaFen.Droid.SocketManager_Android();
+			var listen = sockets.JoinMulticast("239.2.1.1", 2052, _ => { });
+			sockets.StopListening();
+			await listen.WaitAsync(AppHarness.Wait);
+		}
+
 		[Fact]
 		public void DetectedViewHelpShowsItsSteps()
 		{

@@ -53,6 +53,27 @@ namespace BelsaFen.Tests
 			}
 		}
 
+		// The reachability check behind the offline banner closes the connection it opens.
+		[Fact]
+		public async System.Threading.Tasks.Task ReachabilityCheckClosesItsConnection()
+		{
+			var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+				Assert.True(await new BelsaFen.Droid.NetworkManager_Android().IsRemoteHostReachable("http://127.0.0.1", port, 5000));
+				using (var peer = await listener.AcceptTcpClientAsync())
+				{
+					Assert.Equal(0, await peer.GetStream().ReadAsync(new byte[1]).AsTask().WaitAsync(AppHarness.Wait));
+				}
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
 		[Fact]
 		public void SignInAndALaterStartUploadTheDirtyRegistrationAndClearTheBadges()
 		{

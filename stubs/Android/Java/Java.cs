@@ -64,6 +64,12 @@ namespace Java.Net
 				await socket.ConnectAsync(address.Host, address.Port, cancel.Token);
 			}
 		}
+
+		/// <summary>Closes the socket and its connection.</summary>
+		public void Close()
+		{
+			socket.Close();
+		}
 	}
 }
 
