@@ -172,7 +172,7 @@ namespace BelsaFen.Tests
 			using (var app = new AppHarness())
 			{
 				var settings = OpenSettings(app.StartSignedIn());
-				var manifest = XDocument.Load(Path.Combine(AppHarness.Root, "002_BelsaFenDroid", "AndroidManifest.xml"));
+				var manifest = XDocument.Load(Path.Combine(AppHarness.Root, "BelsaFen.Droid", "AndroidManifest.xml"));
 				var versionName = manifest.Root.Attribute(XNamespace.Get("http://schemas.android.com/apk/res/android") + "versionName").Value;
 				Assert.Equal(new[] { AppStrings.Legal, AppStrings.EmailRecipient, AppStrings.Language, AppStrings.Version }, Rows(settings).Select(r => r.Title));
 				Assert.Equal("v" + versionName, Row(settings, AppStrings.Version).Detail);
