@@ -44,7 +44,7 @@ namespace BelsaFen.Droid
                     {
                         await receive.ContinueWith((obj) =>
                         {
-                            UdpReceiveResult result = (UdpReceiveResult)obj.Result;
+                            UdpReceiveResult result = obj.Result;
 
                             byte[] data = result.Buffer;
                             // Payloads are read as ASCII; empty messages are not passed on.

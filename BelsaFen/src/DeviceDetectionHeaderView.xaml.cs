@@ -36,7 +36,7 @@ namespace BelsaFen
         /// </summary>
         private void SetupSSIDLabel()
         {
-            INetworkManager networkManager = DependencyService.Get<INetworkManager>() as INetworkManager;
+            INetworkManager networkManager = DependencyService.Get<INetworkManager>();
 			string ssid = networkManager.WLANSSID();
             ssidLabel.Text = ssid;
 			// A null or empty SSID is shown as not connected.

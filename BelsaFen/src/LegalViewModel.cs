@@ -39,13 +39,13 @@ namespace BelsaFen
 					var statusCode = (await client.GetAsync(_url)).StatusCode;
 
 					//Fallback to English if legal for language is not available
-					if ((int)statusCode == (int)System.Net.HttpStatusCode.NotFound)
+					if (statusCode == System.Net.HttpStatusCode.NotFound)
 					{
 						var language = new Models.Language(Models.Language.LanguageEnum.English);
 						Source = BuildPrivacyPolicyUrl(Models.AppSettings.BrandSiteUrl, language.IsoCode);
 					}
 
-					if ((int)statusCode == (int)System.Net.HttpStatusCode.OK)
+					if (statusCode == System.Net.HttpStatusCode.OK)
 					{
 						Source = _url;
 					}

@@ -63,7 +63,7 @@ namespace BelsaFen
                 if(!await DependencyService.Get<INetworkManager>().IsRemoteHostReachable("http://google.com", 80, 5000))
                 {
                     Device.BeginInvokeOnMainThread(() => {
-                        ((Page)(Application.Current as App).MainTabbedPage).DisplayAlert(AppStrings.AlertTitleFilesWaitingToBeUploaded, AppStrings.AlertMessageFilesWaitingToBeUploaded, AppStrings.AlertCancelButtonOK);
+                        (Application.Current as App).MainTabbedPage.DisplayAlert(AppStrings.AlertTitleFilesWaitingToBeUploaded, AppStrings.AlertMessageFilesWaitingToBeUploaded, AppStrings.AlertCancelButtonOK);
                     });
                 }
             });

@@ -83,7 +83,7 @@ namespace BelsaFen.ViewModels
         private Task<bool> ShowLanugageSelectedConfirmationAlert()
         {
             // Resolves to true for OK and false for Cancel.
-            return ((App)App.Current).MainPage.DisplayAlert(Localization.AppStrings.ChangeLanguageAlertTitle,
+            return App.Current.MainPage.DisplayAlert(Localization.AppStrings.ChangeLanguageAlertTitle,
                 Localization.AppStrings.ChangeLanguageAlertMessage,
                 Localization.AppStrings.OK,
                 Localization.AppStrings.Cancel);
