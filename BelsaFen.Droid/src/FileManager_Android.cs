@@ -24,9 +24,7 @@ namespace BelsaFen.Droid
         {
             // Personal resolves to the app's private files directory, the same root used for the
             // database and saved files.
-            string folder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-
-            return folder;
+            return System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
         }
 
         /// <summary>
@@ -78,8 +76,7 @@ namespace BelsaFen.Droid
         {
 
             Java.IO.File fdelete = new Java.IO.File(Path);
-            bool fileDeleteReturn = fdelete.Delete();
-            return fileDeleteReturn;
+            return fdelete.Delete();
 
         }
 

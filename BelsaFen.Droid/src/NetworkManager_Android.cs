@@ -70,7 +70,7 @@ namespace BelsaFen.Droid
         /// <returns>Task bool result of checking if the port is reachable on success</returns>
         public Task<bool> IsRemoteHostReachable(string host, int port, int timeout)
         {
-            var result = Task.Run(async () =>
+            return Task.Run(async () =>
             {
                 try
                 {
@@ -100,8 +100,6 @@ namespace BelsaFen.Droid
                     return false;
                 }
             });
-
-            return result;
         }
     }
 

@@ -26,9 +26,7 @@ namespace BelsaFen.Droid
 
             // The true flag stores DateTime values as ticks; changing it later would misread rows
             // already written.
-            var conn = new SQLite.SQLiteConnection(path, true);
-
-            return conn;
+            return new SQLite.SQLiteConnection(path, true);
         }
     }
 }

@@ -82,11 +82,10 @@ namespace BelsaFen.Droid
         /// </summary>
         public async Task<MFD> TCPConnectToMFD(string ip)
         {
-            MFD mfd = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 return TCPConnectTo(ip);
             });
-            return mfd;
         }
 
         private MFD TCPConnectTo(string ip)

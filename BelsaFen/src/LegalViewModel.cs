@@ -12,9 +12,7 @@ namespace BelsaFen
 		{
 			this.Title = Localization.AppStrings.Legal;
 			this._languageCode = languageCode;
-			var url = BuildPrivacyPolicyUrl(Models.AppSettings.BrandSiteUrl, languageCode);
-
-			_url = url;
+			_url = BuildPrivacyPolicyUrl(Models.AppSettings.BrandSiteUrl, languageCode);
 			CheckLegalVersionIsHosted();
 		}
 

@@ -95,7 +95,6 @@ namespace BelsaFen
 			// Until the first window ends, newMFDs is null and detections go straight into MFDs;
 			// after that they gather in newMFDs and are merged here.
 			refreshTimer = new Timer(TimeSpan.FromSeconds(10), () => {
-				var timer = false;
 				refreshIndicator.IsVisible = false;
 
 				if(newMFDs == null)
@@ -133,7 +132,7 @@ namespace BelsaFen
 				RestartRefreshTimer();
 				// Returning false runs this callback once; the next run is started by
 				// RestartRefreshTimer.
-				return timer;
+				return false;
 			});
 			refreshTimer.Start();
 		}

@@ -53,36 +53,28 @@ namespace BelsaFen.Models
         {
             // The same serial on different CAN ids gives different keys, so each of those entries
             // is kept.
-            var something = devices.GroupBy(x => x.Serial + x.CanId.ToString())
+            return devices.GroupBy(x => x.Serial + x.CanId.ToString())
                                    .Select(y => y.First()).ToList();
-
-            return something;
         }
 
         List<N2KDevice> DeduplicateN2KDevices(List<N2KDevice> devices)
         {
-            var something = devices.GroupBy(x => x.Serial)
+            return devices.GroupBy(x => x.Serial)
                                    .Select(y => y.First()).ToList();
-
-            return something;
         }
 
         List<RadarDevice> DeduplicateRadarDevices(List<RadarDevice> devices)
         {
             // Radars are unique by serial plus name.
-            var something = devices.GroupBy(x => x.Serial + x.Name)
+            return devices.GroupBy(x => x.Serial + x.Name)
                                    .Select(y => y.First()).ToList();
-
-            return something;
         }
 
         List<WiFiDevice> DeduplicateWifiDevices(List<WiFiDevice> devices)
         {
             // Two entries are duplicates only when their IP address strings match exactly.
-            var something = devices.GroupBy(x => x.IPAddress)
+            return devices.GroupBy(x => x.IPAddress)
                                    .Select(y => y.First()).ToList();
-
-            return something;
         }
 
         List<SonarDevice> DeduplicateSonarDevices(List<SonarDevice> devices)

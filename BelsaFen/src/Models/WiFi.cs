@@ -16,11 +16,7 @@ namespace BelsaFen.Models
 		///</summary>
 		public bool HasWiFiChanged()
 		{
-			var result = !(
-				DependencyService.Get<INetworkManager>().WLANSSID().Equals(SSID)
-			);
-
-			return result;
+			return !DependencyService.Get<INetworkManager>().WLANSSID().Equals(SSID);
 		}
 
 		///<summary>
@@ -28,11 +24,7 @@ namespace BelsaFen.Models
 		///</summary>
 		public bool IsConnected()
 		{
-			var result = (
-				DependencyService.Get<INetworkManager>().WLANSSID().Equals(SSID)
-			);
-
-			return result;
+			return DependencyService.Get<INetworkManager>().WLANSSID().Equals(SSID);
 		}
 	}
 }

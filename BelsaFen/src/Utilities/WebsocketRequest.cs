@@ -25,7 +25,7 @@ namespace BelsaFen.Utilities
         public WebsocketRequest(string ip, string body)
         {
             Ip = ip;
-            WebsocketConnection = WebsocketConnection = Websockets.WebSocketFactory.Create();
+            WebsocketConnection = Websockets.WebSocketFactory.Create();
             Body = body;
             // The port is fixed at 2053.
             Uri = "ws://" + Ip + ":2053";
