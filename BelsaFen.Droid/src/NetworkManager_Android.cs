@@ -80,16 +80,16 @@ namespace BelsaFen.Droid
                     host = host.Replace("https://", "");
                     var socketAddress = new InetSocketAddress(host, port);
 
-                    var Socket = new Java.Net.Socket();
+                    var socket = new Java.Net.Socket();
                     // The timeout is in milliseconds; a failed or timed-out connect ends in the
                     // catch and returns false. The socket is closed either way.
                     try
                     {
-                        await Socket.ConnectAsync(socketAddress, timeout);
+                        await socket.ConnectAsync(socketAddress, timeout);
                     }
                     finally
                     {
-                        Socket.Close();
+                        socket.Close();
                     }
 
                     return true;

@@ -117,22 +117,22 @@ namespace BelsaFen.Droid
             // A random 32-bit sequence is sent big-endian in bytes 4 to 7.
             uint sequence = BitConverter.ToUInt32(rndNumber, 0);
 
-            byte[] incomingBytes = new byte[8];
+            byte[] outgoingBytes = new byte[8];
             byte messageIdentifier = 1;
-            incomingBytes[0] = 0x00;                                                     //  Packet type (is always set ta 0x0000)
-            incomingBytes[1] = 0x06;                                                     //  TCP connection request
+            outgoingBytes[0] = 0x00;                                                     //  Packet type (is always set ta 0x0000)
+            outgoingBytes[1] = 0x06;                                                     //  TCP connection request
             // The 16-bit identifier is written high byte first; with value 1 the bytes are 0x00,
             // 0x01.
-            incomingBytes[2] = (byte)((messageIdentifier >> 8) & 0xFF);                  //  Packet identifier
-            incomingBytes[3] = (byte)(messageIdentifier & 0xFF);                         //  Packet identifier
-            incomingBytes[4] = (byte)((sequence >> 24) & 0xFF);                          //  Packet sequence
-            incomingBytes[5] = (byte)((sequence >> 16) & 0xFF);                          //  Packet sequence
-            incomingBytes[6] = (byte)((sequence >> 8) & 0xFF);                           //  Packet sequence
-            incomingBytes[7] = (byte)(sequence & 0xFF);                                  //  Packet sequence
+            outgoingBytes[2] = (byte)((messageIdentifier >> 8) & 0xFF);                  //  Packet identifier
+            outgoingBytes[3] = (byte)(messageIdentifier & 0xFF);                         //  Packet identifier
+            outgoingBytes[4] = (byte)((sequence >> 24) & 0xFF);                          //  Packet sequence
+            outgoingBytes[5] = (byte)((sequence >> 16) & 0xFF);                          //  Packet sequence
+            outgoingBytes[6] = (byte)((sequence >> 8) & 0xFF);                           //  Packet sequence
+            outgoingBytes[7] = (byte)(sequence & 0xFF);                                  //  Packet sequence
 
 
 
-            int bytesSent = s.Send(incomingBytes);
+            int bytesSent = s.Send(outgoingBytes);
             Console.WriteLine("Sent : {0} bytes", bytesSent);
 
             byte[] response = new byte[1024];

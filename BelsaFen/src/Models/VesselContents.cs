@@ -38,7 +38,7 @@ namespace BelsaFen.Models
         {
             var deduplicatedVesselContent = new VesselContents
             {
-                MultiFunctionalDevices = DeduplicateMFDDevicesDevices(MultiFunctionalDevices),
+                MultiFunctionalDevices = DeduplicateMFDDevices(MultiFunctionalDevices),
                 N2KDevices = DeduplicateN2KDevices(N2KDevices),
                 RadarDevices = DeduplicateRadarDevices(RadarDevices),
                 SonarDevices = DeduplicateSonarDevices(SonarDevices),
@@ -49,7 +49,7 @@ namespace BelsaFen.Models
             return deduplicatedVesselContent;
         }
 
-        List<MultiFunctionalDevice> DeduplicateMFDDevicesDevices(List<MultiFunctionalDevice> devices)
+        List<MultiFunctionalDevice> DeduplicateMFDDevices(List<MultiFunctionalDevice> devices)
         {
             // The same serial on different CAN ids gives different keys, so each of those entries
             // is kept.

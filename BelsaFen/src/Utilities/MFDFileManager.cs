@@ -15,7 +15,7 @@ namespace BelsaFen.Utilities
             var brand = mfd.Brand;
             var model = mfd.Model;
             var serialNumber = mfd.SerialNumber;
-            var currentADate = System.DateTime.UtcNow.ToString("o");
+            var currentDate = System.DateTime.UtcNow.ToString("o");
             var uuid = mfd.UUID;
 
             if (!String.IsNullOrEmpty(brand))
@@ -55,13 +55,13 @@ namespace BelsaFen.Utilities
 
             fileName += "_";
 
-            if (!String.IsNullOrEmpty(currentADate))
+            if (!String.IsNullOrEmpty(currentDate))
             {
                 // The round-trip "o" format always has fractional seconds, so '.' is present. The
                 // fraction is cut, "Z" is appended and colons become hyphens for file-system
                 // safety.
-                var periodIndex = currentADate.IndexOf('.');
-                var cleanedDate = currentADate.Remove(periodIndex) + "Z";
+                var periodIndex = currentDate.IndexOf('.');
+                var cleanedDate = currentDate.Remove(periodIndex) + "Z";
                 fileName += cleanedDate.Replace(':', '-');
 
             }
