@@ -7,7 +7,7 @@ namespace BelsaFen
 		public HyperTextButton()
 		{
 			// Same colour as MainButton text.
-			TextColor = Color.FromHex("#12467A");
+			TextColor = Color.FromHex(ColorConstants.ThemeColor);
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace BelsaFen
 		}
 
 		public readonly static BindableProperty HyperTextColorProperty = BindableProperty.Create(
-			"HyperTextColor", typeof(Color), typeof(HyperTextLabel), Color.FromHex("#1A87FF"), BindingMode.OneWay);
+			"HyperTextColor", typeof(Color), typeof(HyperTextLabel), Color.FromHex(ColorConstants.HyperTextBlue), BindingMode.OneWay);
 		public Color HyperTextColor
 		{
 			get { return (Color)GetValue(HyperTextColorProperty); }

@@ -6,7 +6,7 @@ namespace BelsaFen
 	{
 		public MainButton()
 		{
-			TextColor = Color.FromHex ("#12467A");
+			TextColor = Color.FromHex (ColorConstants.ThemeColor);
 			BorderColor = TextColor;
 			BorderWidth = 1;
 			CornerRadius = 5;
