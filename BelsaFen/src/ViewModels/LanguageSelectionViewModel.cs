@@ -97,7 +97,7 @@ namespace BelsaFen.ViewModels
         void SetupLanguageViewModels()
         {
             // Adds one cell per enum value, in declaration order.
-            var all = Language.LanguageEnum.GetValues(typeof(Language.LanguageEnum)).Cast<Language.LanguageEnum>();
+            var all = Enum.GetValues(typeof(Language.LanguageEnum)).Cast<Language.LanguageEnum>();
             foreach (var language in all)
             {
                 LanguageViewModels.Add(new LanguageViewModel(new Language(language)));
