@@ -112,7 +112,8 @@ namespace BelsaFen.Tests
 				AndroidHost.Stop();
 				app.Start();
 				var second = Path.Combine(app.ServicesData, "uploads", "2");
-				AppHarness.Until(() => File.Exists(Path.Combine(second, "Second.nif")) && File.Exists(Path.Combine(second, "registration.json")), "the upload at start");
+				// Clean once the service has answered, so registration.json is written in full.
+				AppHarness.Until(() => File.Exists(Path.Combine(second, "Second.nif")) && VesselRegistration.DirtyItems().Count == 0, "the upload at start");
 				Assert.Contains("office@example.com", File.ReadAllText(Path.Combine(second, "registration.json")));
 				AppHarness.Until(() => VesselRegistration.DirtyItems().Count == 0 && AppBadge() == null, "the badge cleared");
 			}
